@@ -1023,7 +1023,7 @@ public class BotController : MonoBehaviour {
 		UpdateDeathCount ();
 
         if (GameData.gameMode == GameData.GameMode.versus) {
-            if (GameData.versusModeMatchType == GameData.MatchType.timed) {
+            if (GameData.versusModeMatchType == GameData.MatchType.score) {
                 // Respawn goes through a LevelControl method named per bot number, invoked after 1
                 // s.
                 LevelControl.current.Invoke("RespawnBot" + botNumber.ToString(), 1);

@@ -786,8 +786,8 @@ public class PlayerController : MonoBehaviour {
 
 		//Respawn or game over
 		if (GameData.gameMode == GameData.GameMode.versus) {
-			if (GameData.versusModeMatchType == GameData.MatchType.points) {
-				// In points mode the player always respawns after 1 s.
+			if (GameData.versusModeMatchType == GameData.MatchType.score) {
+				// In score mode the player always respawns after 1 s.
 				LevelControl.current.Invoke("RespawnPlayer" + playerNumber, 1f);
 			}
 

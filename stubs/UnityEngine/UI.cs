@@ -1,0 +1,87 @@
+// Stand-in for the Unity engine's UI, event system, events and audio mixer (not the engine): Text,
+// Image, RawImage, Button with onClick, EventSystem.current and its selection, UnityEvent, and
+// mixer snapshots that record which one is current.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+
+	public class UnityEvent
+	{
+		readonly List<UnityAction> listeners = new List<UnityAction>();
+		public void AddListener(UnityAction call) { listeners.Add(call); }
+		public void RemoveAllListeners() { listeners.Clear(); }
+		public void Invoke() { foreach (UnityAction a in listeners.ToList()) a(); }
+	}
+}
+
+namespace UnityEngine.EventSystems
+{
+	public class BaseEventData { }
+	public interface IEventSystemHandler { }
+	public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
+
+	public class EventSystem : MonoBehaviour
+	{
+		GameObject selected;
+		public GameObject firstSelectedGameObject;
+
+		/// <summary>The enabled event system of an active object, none while its object is off.</summary>
+		public static EventSystem current
+		{
+			get { return Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<EventSystem>()).FirstOrDefault(e => e != null && e.enabled); }
+		}
+		public GameObject currentSelectedGameObject { get { return selected; } }
+		public void SetSelectedGameObject(GameObject go) { selected = go; }
+		void OnEnable() { if (selected == null) selected = firstSelectedGameObject; }
+	}
+}
+
+namespace UnityEngine.UI
+{
+	public class Graphic : Behaviour
+	{
+		public Color color = Color.white;
+	}
+
+	public class Text : Graphic
+	{
+		public string text = "";
+	}
+
+	public class Image : Graphic
+	{
+		public Sprite sprite;
+	}
+
+	public class RawImage : Graphic
+	{
+		public Texture texture;
+	}
+
+	public class Selectable : Behaviour
+	{
+		public bool interactable = true;
+		public void Select() { EventSystems.EventSystem.current?.SetSelectedGameObject(gameObject); }
+	}
+
+	public class Button : Selectable
+	{
+		public class ButtonClickedEvent : Events.UnityEvent { }
+		public ButtonClickedEvent onClick = new ButtonClickedEvent();
+	}
+}
+
+namespace UnityEngine.Audio
+{
+	public class AudioMixerSnapshot : Object
+	{
+		/// <summary>The snapshot last transitioned to, with the mixer it belongs to.</summary>
+		public static readonly Dictionary<string, AudioMixerSnapshot> current = new Dictionary<string, AudioMixerSnapshot>();
+		public string mixer = "Master";
+		public AudioMixerSnapshot(string mixer, string name) { this.mixer = mixer; this.name = name; }
+		public void TransitionTo(float timeToReach) { current[mixer] = this; }
+	}
+}
