@@ -65,6 +65,7 @@ public static class Program
 				Button button = Engine.Objects.Where(g => g.name == rest && g.activeInHierarchy).Select(g => g.GetComponent<Button>()).FirstOrDefault(b => b != null && b.enabled && b.interactable);
 				if (button == null) { Console.WriteLine("no active button " + rest); break; }
 				EventSystem.current.SetSelectedGameObject(button.gameObject);
+				Input.Click();
 				button.onClick.Invoke();
 				Run(FrameTime);
 				break;
@@ -109,6 +110,7 @@ public static class Program
 		Console.WriteLine("scene " + Engine.ActiveScene);
 		Console.WriteLine("screen " + Screen.width + " x " + Screen.height + (Screen.fullScreen ? " fullscreen" : " windowed"));
 		Console.WriteLine("timeScale " + Time.timeScale.ToString(CultureInfo.InvariantCulture));
+		Console.WriteLine("language " + I2.Loc.LocalizationManager.CurrentLanguage);
 		foreach (GameObject go in Engine.Objects.Where(g => g.activeInHierarchy))
 		{
 			Text text = go.GetComponent<Text>();
@@ -118,5 +120,6 @@ public static class Program
 			BotController bot = go.GetComponent<BotController>();
 			if (bot != null) Console.WriteLine("bot " + bot.botNumber + " at " + go.transform.position + " " + bot.state);
 		}
+		LevelScene.Show();
 	}
 }

@@ -155,22 +155,18 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip c) { clip = c; Play(); }
 	}
 
+	/// <summary>Counts what it emits.</summary>
 	public class ParticleSystem : Component
 	{
 		public bool loop = true;
 		public int emitted { get; private set; }
-		public bool isPlaying { get; private set; }
 		public void Emit(int count) { emitted += count; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Clear() { emitted = 0; }
 	}
 
 	public struct AnimatorStateInfo
 	{
 		public int shortNameHash;
 		public float length;
-		public bool IsName(string name) { return Animator.StringToHash(name) == shortNameHash; }
 	}
 
 	public abstract class StateMachineBehaviour
@@ -205,8 +201,6 @@ namespace UnityEngine
 			states.Add(new State { name = name, length = length, behaviours = behaviours });
 		}
 
-		public string currentState { get { return current?.name; } }
-
 		public static int StringToHash(string name)
 		{
 			unchecked
@@ -219,8 +213,6 @@ namespace UnityEngine
 
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
 		public void SetBool(int id, bool value) { bools[id] = value; }
-		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-		public bool GetBool(int id) { return bools.TryGetValue(id, out bool v) && v; }
 
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 		public void SetTrigger(int id)

@@ -150,7 +150,7 @@ namespace UnityEngine
 		{
 			foreach (Transform t in root.transform.SelfAndDescendants().ToList())
 			{
-				if (!t.gameObject.activeSelfFlag) continue;
+				if (!ActiveBelow(t, root.transform)) continue;
 				foreach (Component c in t.gameObject.components.ToList())
 				{
 					if (active) Wake(c);
@@ -158,6 +158,13 @@ namespace UnityEngine
 				}
 				if (!active) foreach (Coroutine co in coroutines.Where(co => co.owner.gameObject == t.gameObject)) co.done = true;
 			}
+		}
+
+		/// <summary>Whether every object from t up to (not including) the root is active itself.</summary>
+		static bool ActiveBelow(Transform t, Transform root)
+		{
+			for (; t != root; t = t.parentT) if (!t.gameObject.activeSelfFlag) return false;
+			return true;
 		}
 
 		static void FlushDestroy()

@@ -77,13 +77,15 @@ namespace UnityEngine
 		public static CursorLockMode lockState;
 	}
 
-	/// <summary>The keyboard: any key is down while the start feeds any input this frame.</summary>
+	/// <summary>The keyboard and mouse: any key is down while the start feeds any input or a click this frame.</summary>
 	public static class Input
 	{
-		static bool reset;
-		public static bool anyKey { get { return !reset && Rewired.ReInput.AnyInput(); } }
+		static bool reset, clicked;
+		public static bool anyKey { get { return !reset && (clicked || Rewired.ReInput.AnyInput()); } }
 		public static void ResetInputAxes() { reset = true; }
-		internal static void EndFrame() { reset = false; }
+		/// <summary>For the start: a mouse button is down this frame.</summary>
+		public static void Click() { clicked = true; }
+		internal static void EndFrame() { reset = false; clicked = false; }
 	}
 
 	public static class Debug
