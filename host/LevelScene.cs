@@ -8,11 +8,9 @@ using System;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Audio;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityStandardAssets.CinematicEffects;
+using static SceneParts;
 
 public static class LevelScene
 {
@@ -40,26 +38,17 @@ public static class LevelScene
 			spawn.transform.rotation = Quaternion.LookRotation(-spawn.transform.position);
 		}
 
-		GameObject camera = new GameObject("MainCamera", typeof(Camera), typeof(CameraController), typeof(ScreenshotController), typeof(Bloom), typeof(AmbientOcclusion), typeof(LensAberrations), typeof(TonemappingColorGrading), typeof(AntiAliasing));
-		camera.tag = "MainCamera";
-		camera.transform.position = new Vector3(0, 31, -45);
-		camera.transform.rotation = Quaternion.Euler(35, 0, 0);
+		Transform camera = MainCamera().transform;
+		camera.position = new Vector3(0, 31, -45);
+		camera.rotation = Quaternion.Euler(35, 0, 0);
 
 		GameObject canvas = UI("levelGUI", null);
-		GameObject fadeObject = UI("FadeControl", null, typeof(Image), typeof(Animator), typeof(FadeControl));
-		FadeControl fade = fadeObject.GetComponent<FadeControl>();
-		fade.background = fadeObject.GetComponent<Image>();
-		fade.transparentColor = Color.clear;
-		fade.opaqueColor = Color.black;
-		fadeObject.GetComponent<Animator>().AddState("FadeIn", 1f);
-		fadeObject.GetComponent<Animator>().AddState("FadeOut", 1f);
+		Fade();
 
 		LevelControl control = new GameObject("LevelControl", typeof(AudioSource), typeof(LevelControl)).GetComponent<LevelControl>();
 		control.GetComponent<AudioSource>().loop = true;
 		control.levelMusic = Program.Levels.Select(l => Clip("Music_" + l, 120f)).ToArray();
-		control.masterSilentAudioSnapshot = new AudioMixerSnapshot("Master", "MasterSilent");
-		control.musicAudioSnapshots = Enumerable.Range(0, 11).Select(i => new AudioMixerSnapshot("Music", "Music" + i)).ToArray();
-		control.sfxAudioSnapshots = Enumerable.Range(0, 11).Select(i => new AudioMixerSnapshot("SFX", "SFX" + i)).ToArray();
+		Snapshots(out control.masterSilentAudioSnapshot, out control.musicAudioSnapshots, out control.sfxAudioSnapshots);
 		control.layerMaskAim = 1 << CharacterLayer;
 		control.layerMaskSolid = 1 << SolidLayer;
 		control.layerMaskWeapon = 1 << WeaponLayer;
@@ -89,38 +78,14 @@ public static class LevelScene
 		control.pauseMenuTitle = Label(pause, "pauseMenuTitle", "PAUSE");
 		control.pauseMenuCharacterStats = Rows(pause, "pauseMenuCharacterStats");
 		control.pauseMenuTeamStats = Rows(pause, "pauseMenuTeamStats");
-		Button(pause, "UnpauseLevel", control.UnpauseLevel);
-		Button(pause, "LoadOptionsMenu", control.LoadOptionsMenu);
-		Button(pause, "RestartLevel", control.RestartLevel);
-		Button(pause, "ExitLevel", control.ExitLevel);
+		Buttons(pause, control.UnpauseLevel, control.LoadOptionsMenu, control.RestartLevel, control.ExitLevel);
+		Buttons(control.optionsMenu = Panel(canvas, "optionsMenu", "OPTIONS"), control.LoadGameplaySettingsMenu, control.LoadAudioLanguageSettingsMenu, control.ExitOptionsMenu);
 
-		GameObject options = control.optionsMenu = Panel(canvas, "optionsMenu", "OPTIONS");
-		Button(options, "LoadGameplaySettingsMenu", control.LoadGameplaySettingsMenu);
-		Button(options, "LoadAudioLanguageSettingsMenu", control.LoadAudioLanguageSettingsMenu);
-		Button(options, "ExitOptionsMenu", control.ExitOptionsMenu);
+		control.gameplaySettingsMenu = Panel(canvas, "gameplaySettingsMenu", "GAMEPLAY", typeof(OptionsGameplay));
+		GameplayOptions(control.gameplaySettingsMenu.GetComponent<OptionsGameplay>(), control.ExitGameplaySettingsMenu);
 
-		GameObject gameplay = control.gameplaySettingsMenu = Panel(canvas, "gameplaySettingsMenu", "GAMEPLAY", typeof(OptionsGameplay));
-		OptionsGameplay og = gameplay.GetComponent<OptionsGameplay>();
-		og.updateControlsUIButton = Button(gameplay, "updateControlsUIButton", og.UpdateControlsUI);
-		og.updateControlsUIText = Label(og.updateControlsUIButton, "updateControlsUIText", "");
-		og.deathEffectButton = Button(gameplay, "deathEffectButton", og.UpdateDeathEffect);
-		og.deathEffectText = Label(og.deathEffectButton, "deathEffectText", "");
-		og.fpsButton = Button(gameplay, "fpsButton", og.UpdateFPS);
-		og.fpsText = Label(og.fpsButton, "fpsText", "");
-		Button(gameplay, "OptionsGameplay.ApplySettings", og.ApplySettings, control.ExitGameplaySettingsMenu);
-		Button(gameplay, "OptionsGameplay.CancelSettings", og.CancelSettings, control.ExitGameplaySettingsMenu);
-
-		GameObject audio = control.audioLanguageSettingsMenu = Panel(canvas, "audioLanguageSettingsMenu", "AUDIO & LANGUAGE", typeof(OptionsAudioLanguage));
-		OptionsAudioLanguage oa = audio.GetComponent<OptionsAudioLanguage>();
-		oa.musicVolumeButton = Button(audio, "musicVolumeButton", oa.IncreaseMusicVolume);
-		oa.musicVolumeText = Label(oa.musicVolumeButton, "musicVolumeText", "");
-		oa.sfxVolumeButton = Button(audio, "sfxVolumeButton", oa.IncreaseSFXVolume);
-		oa.sfxVolumeText = Label(oa.sfxVolumeButton, "sfxVolumeText", "");
-		oa.languagebutton = Button(audio, "languagebutton", oa.IncreaseLanguage);
-		oa.languageText = Label(oa.languagebutton, "languageText", "");
-		oa.warningText = Label(audio, "warningText", "LANGUAGE CHANGES TAKE FULL EFFECT IN THE MAIN MENU").gameObject;
-		Button(audio, "OptionsAudioLanguage.ApplySettings", oa.ApplySettings, control.ExitAudioLanguageSettingsMenu);
-		Button(audio, "OptionsAudioLanguage.CancelSettings", oa.CancelSettings, control.ExitAudioLanguageSettingsMenu);
+		control.audioLanguageSettingsMenu = Panel(canvas, "audioLanguageSettingsMenu", "AUDIO & LANGUAGE", typeof(OptionsAudioLanguage));
+		AudioLanguageOptions(control.audioLanguageSettingsMenu.GetComponent<OptionsAudioLanguage>(), "LANGUAGE CHANGES TAKE FULL EFFECT IN THE MAIN MENU", control.ExitAudioLanguageSettingsMenu);
 
 		// Game over: its event system comes on a second after the menu, through GameOverMenuEventSystemDelay.
 		GameObject over = control.gameOverVersusMode = Panel(canvas, "gameOverVersusMode", "GAME OVER", typeof(GameOverMenuEventSystemDelay));
@@ -129,19 +94,10 @@ public static class LevelScene
 		score.versusModeWinnerText = Label(over, "versusModeWinnerText", "");
 		score.gameOverVersusModeCharacterStats = Rows(over, "gameOverVersusModeCharacterStats");
 		score.gameOverVersusModeTeamStats = Rows(over, "gameOverVersusModeTeamStats");
-		Button(over, "RestartLevel", control.RestartLevel);
-		Button(over, "LoadVersusModeLevelChangeMenu", control.LoadVersusModeLevelChangeMenu);
-		Button(over, "ExitLevel", control.ExitLevel);
+		Buttons(over, control.RestartLevel, control.LoadVersusModeLevelChangeMenu, control.ExitLevel);
 
-		GameObject change = control.levelChangeVersusMode = Panel(canvas, "levelChangeVersusMode", "CHANGE LEVEL", typeof(VersusModeLevelSelect));
-		VersusModeLevelSelect select = change.GetComponent<VersusModeLevelSelect>();
-		select.levelImages = Titles.Select(t => new Sprite { name = t }).ToArray();
-		select.levelImage = UI("levelImage", change, typeof(Image)).GetComponent<Image>();
-		select.levelName = Label(change, "levelName", "");
-		select.levelDescription = Label(change, "levelDescription", "");
-		select.changeLevelButton = Button(change, "changeLevelButton", select.NextLevel);
-		Button(change, "StartLoadingLevel", select.StartLoadingLevel);
-		Button(change, "ReturnToPreviousMenu", select.ReturnToPreviousMenu);
+		control.levelChangeVersusMode = Panel(canvas, "levelChangeVersusMode", "CHANGE LEVEL", typeof(VersusModeLevelSelect));
+		LevelSelect(control.levelChangeVersusMode.GetComponent<VersusModeLevelSelect>(), Titles);
 
 		GameObject death = control.deathEffectScreen = UI("deathEffectScreen", canvas, typeof(DeathScreenEffect));
 		death.SetActive(false);
@@ -273,15 +229,6 @@ public static class LevelScene
 	}
 
 	// --- small builders ---
-	static GameObject Go(string name, GameObject parent, params Type[] types)
-	{
-		GameObject go = new GameObject(name, types);
-		if (parent != null) go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
-	static GameObject UI(string name, GameObject parent, params Type[] types) { return Go(name, parent, new[] { typeof(RectTransform) }.Concat(types).ToArray()); }
-
 	static void Tag(GameObject go, string tag, int layer) { go.tag = tag; go.layer = layer; }
 
 	static void Solid(GameObject level, string name, Vector3 position, Vector3 size)
@@ -309,20 +256,6 @@ public static class LevelScene
 	}
 
 	static AudioClip Clip(string name, float length) { return new AudioClip { name = name, length = length }; }
-
-	static Text Label(GameObject parent, string name, string text)
-	{
-		Text label = UI(name, parent, typeof(Text)).GetComponent<Text>();
-		label.text = text;
-		return label;
-	}
-
-	static GameObject Button(GameObject parent, string name, params UnityAction[] actions)
-	{
-		GameObject button = UI(name, parent, typeof(Image), typeof(Button));
-		foreach (UnityAction action in actions) button.GetComponent<Button>().onClick.AddListener(action);
-		return button;
-	}
 
 	/// <summary>A menu panel, saved inactive, with its title and its own event system.</summary>
 	static GameObject Panel(GameObject parent, string name, string title, params Type[] types)

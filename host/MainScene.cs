@@ -4,14 +4,10 @@
 // named after that field; every other button after the project method it calls, and where several
 // panels call a method of the same name, after its class and method (`OptionsDisplay.ApplySettings`).
 // A click on a setting's button steps the setting up, as Left/Right do while it is selected.
-using System;
-using System.Linq;
 using UnityEngine;
-using UnityEngine.Audio;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityStandardAssets.CinematicEffects;
+using static SceneParts;
 
 public static class MainScene
 {
@@ -26,56 +22,30 @@ public static class MainScene
 			controller.GetComponent<GameControl>().fps = fps;
 		}
 
-		GameObject camera = new GameObject("MainCamera", typeof(Camera), typeof(CameraController), typeof(ScreenshotController), typeof(Bloom), typeof(AmbientOcclusion), typeof(LensAberrations), typeof(TonemappingColorGrading), typeof(AntiAliasing));
-		camera.tag = "MainCamera";
+		MainCamera();
 		new GameObject("EventSystem", typeof(EventSystem));
-
-		GameObject fadeObject = UI("FadeControl", null, typeof(Image), typeof(Animator), typeof(FadeControl));
-		FadeControl fade = fadeObject.GetComponent<FadeControl>();
-		fade.background = fadeObject.GetComponent<Image>();
-		fade.transparentColor = Color.clear;
-		fade.opaqueColor = Color.black;
-		fadeObject.GetComponent<Animator>().AddState("FadeIn", 1f);
-		fadeObject.GetComponent<Animator>().AddState("FadeOut", 1f);
+		Fade();
 
 		GameObject menu = new GameObject("MainMenuControl", typeof(MainMenuControl), typeof(MainMenuGUI));
 		MainMenuControl control = menu.GetComponent<MainMenuControl>();
-		control.masterSilentAudioSnapshot = new AudioMixerSnapshot("Master", "MasterSilent");
-		control.musicAudioSnapshots = Enumerable.Range(0, 11).Select(i => new AudioMixerSnapshot("Music", "Music" + i)).ToArray();
-		control.sfxAudioSnapshots = Enumerable.Range(0, 11).Select(i => new AudioMixerSnapshot("SFX", "SFX" + i)).ToArray();
+		Snapshots(out control.masterSilentAudioSnapshot, out control.musicAudioSnapshots, out control.sfxAudioSnapshots);
 		MainMenuGUI gui = menu.GetComponent<MainMenuGUI>();
 
 		GameObject canvas = gui.gameGUI = UI("gameGUI", null);
 		GameObject info = gui.gameInformation = UI("gameInformation", canvas);
 		Label(info, "BuildInformation", "").gameObject.AddComponent<BuildInformation>();
 		GameObject steam = UI("OpenSteamGreenlightPage", info, typeof(__SteamButton));
-		Button(steam, steam.GetComponent<__SteamButton>().OpenSteamGreenlightPage);
+		steam.AddComponent<Image>();
+		steam.AddComponent<Button>().onClick.AddListener(steam.GetComponent<__SteamButton>().OpenSteamGreenlightPage);
 		Label(steam, "Steam_Text", "VOTE FOR US ON STEAM GREENLIGHT");
 
 		GameObject start = gui.startMenu = Panel(canvas, "startMenu", "PRESS START");
-		Button(start, "LoadMainMenu", gui.LoadMainMenu);
-
-		GameObject main = gui.mainMenu = Panel(canvas, "mainMenu", "MAIN MENU");
-		Button(main, "LoadPlayMenu", gui.LoadPlayMenu);
-		Button(main, "LoadOptionsMenu", gui.LoadOptionsMenu);
-		Button(main, "LoadHelpMenu", gui.LoadHelpMenu);
-		Button(main, "LoadCreditsMenu", gui.LoadCreditsMenu);
-		Button(main, "OpenFeedbackForm", gui.OpenFeedbackForm);
-		Button(main, "QuitGame", gui.QuitGame);
-
-		Button(gui.helpMenu = Panel(canvas, "helpMenu", "HELP"), "ExitHelpMenu", gui.ExitHelpMenu);
-		Button(gui.creditsMenu = Panel(canvas, "creditsMenu", "CREDITS"), "ExitCreditsMenu", gui.ExitCreditsMenu);
-
-		GameObject play = gui.playMenu = Panel(canvas, "playMenu", "PLAY");
-		Button(play, "LoadVersusModeSettingsMenu", gui.LoadVersusModeSettingsMenu);
-		Button(play, "ExitPlayMenu", gui.ExitPlayMenu);
-
-		GameObject options = gui.optionsMenu = Panel(canvas, "optionsMenu", "OPTIONS");
-		Button(options, "LoadDisplaySettingsMenu", gui.LoadDisplaySettingsMenu);
-		Button(options, "LoadGameplaySettingsMenu", gui.LoadGameplaySettingsMenu);
-		Button(options, "LoadAudioLanguageSettingsMenu", gui.LoadAudioLanguageSettingsMenu);
-		Button(options, "LoadControlsMenu", gui.LoadControlsMenu);
-		Button(options, "ExitOptionsMenu", gui.ExitOptionsMenu);
+		Buttons(start, gui.LoadMainMenu);
+		Buttons(gui.mainMenu = Panel(canvas, "mainMenu", "MAIN MENU"), gui.LoadPlayMenu, gui.LoadOptionsMenu, gui.LoadHelpMenu, gui.LoadCreditsMenu, gui.OpenFeedbackForm, gui.QuitGame);
+		Buttons(gui.helpMenu = Panel(canvas, "helpMenu", "HELP"), gui.ExitHelpMenu);
+		Buttons(gui.creditsMenu = Panel(canvas, "creditsMenu", "CREDITS"), gui.ExitCreditsMenu);
+		Buttons(gui.playMenu = Panel(canvas, "playMenu", "PLAY"), gui.LoadVersusModeSettingsMenu, gui.ExitPlayMenu);
+		Buttons(gui.optionsMenu = Panel(canvas, "optionsMenu", "OPTIONS"), gui.LoadDisplaySettingsMenu, gui.LoadGameplaySettingsMenu, gui.LoadAudioLanguageSettingsMenu, gui.LoadControlsMenu, gui.ExitOptionsMenu);
 
 		GameObject settingsPanel = gui.versusModeSettingsMenu = Panel(canvas, "versusModeSettingsMenu", "VERSUS MODE SETTINGS");
 		VersusModeSettings settings = settingsPanel.AddComponent<VersusModeSettings>();
@@ -85,7 +55,7 @@ public static class MainScene
 		settings.friendlyFireButton = Setting(settingsPanel, "friendlyFireButton", "friendlyFireText", settings.UpdateFriendlyFire, out settings.friendlyFireText);
 		settings.startingRangedWeaponButton = Setting(settingsPanel, "startingRangedWeaponButton", "startingRangedWeapon", settings.IncreaseRangedWeapon, out settings.startingRangedWeapon);
 		Button(settingsPanel, "ApplyMatchSettings", settings.ApplyMatchSettings, gui.LoadVersusModePlayerSelectMenu);
-		Button(settingsPanel, "ExitVersusModeSettingsMenu", gui.ExitVersusModeSettingsMenu);
+		Buttons(settingsPanel, gui.ExitVersusModeSettingsMenu);
 
 		GameObject playersPanel = gui.versusModePlayerSelectMenu = Panel(canvas, "versusModePlayerSelectMenu", "PLAYER SELECT");
 		VersusModePlayerSelect players = playersPanel.AddComponent<VersusModePlayerSelect>();
@@ -125,15 +95,8 @@ public static class MainScene
 			UI("Arrow_Right", team, typeof(Image));
 		}
 
-		GameObject levelsPanel = gui.versusModeLevelSelectMenu = Panel(canvas, "versusModeLevelSelectMenu", "LEVEL SELECT");
-		VersusModeLevelSelect levels = levelsPanel.AddComponent<VersusModeLevelSelect>();
-		levels.levelImages = Program.Levels.Select(l => new Sprite { name = l }).ToArray();
-		levels.levelImage = UI("levelImage", levelsPanel, typeof(Image)).GetComponent<Image>();
-		levels.levelName = Label(levelsPanel, "levelName", "");
-		levels.levelDescription = Label(levelsPanel, "levelDescription", "");
-		levels.changeLevelButton = Button(levelsPanel, "changeLevelButton", levels.NextLevel);
-		Button(levelsPanel, "StartLoadingLevel", levels.StartLoadingLevel);
-		Button(levelsPanel, "ReturnToPreviousMenu", levels.ReturnToPreviousMenu);
+		gui.versusModeLevelSelectMenu = Panel(canvas, "versusModeLevelSelectMenu", "LEVEL SELECT");
+		LevelSelect(gui.versusModeLevelSelectMenu.AddComponent<VersusModeLevelSelect>(), Program.Levels);
 
 		GameObject displayPanel = gui.displaySettingsMenu = Panel(canvas, "displaySettingsMenu", "DISPLAY");
 		OptionsDisplay display = displayPanel.AddComponent<OptionsDisplay>();
@@ -148,28 +111,17 @@ public static class MainScene
 		Button(confirmPanel, "ApplySetings", confirm.ApplySetings, gui.ExitAcceptDisplayConfirmMenu);
 		confirm.cancelButton = Button(confirmPanel, "cancelButton", confirm.CancelSettings, gui.ExitCancelDisplayConfirmMenu).GetComponent<Button>();
 
-		GameObject gameplayPanel = gui.gameplaySettingsMenu = Panel(canvas, "gameplaySettingsMenu", "GAMEPLAY");
-		OptionsGameplay gameplay = gameplayPanel.AddComponent<OptionsGameplay>();
-		gameplay.updateControlsUIButton = Setting(gameplayPanel, "updateControlsUIButton", "updateControlsUIText", gameplay.UpdateControlsUI, out gameplay.updateControlsUIText);
-		gameplay.deathEffectButton = Setting(gameplayPanel, "deathEffectButton", "deathEffectText", gameplay.UpdateDeathEffect, out gameplay.deathEffectText);
-		gameplay.fpsButton = Setting(gameplayPanel, "fpsButton", "fpsText", gameplay.UpdateFPS, out gameplay.fpsText);
-		Button(gameplayPanel, "OptionsGameplay.ApplySettings", gameplay.ApplySettings, gui.ExitGameplaySettingsMenu);
-		Button(gameplayPanel, "OptionsGameplay.CancelSettings", gameplay.CancelSettings, gui.ExitGameplaySettingsMenu);
+		gui.gameplaySettingsMenu = Panel(canvas, "gameplaySettingsMenu", "GAMEPLAY");
+		GameplayOptions(gui.gameplaySettingsMenu.AddComponent<OptionsGameplay>(), gui.ExitGameplaySettingsMenu);
 
-		GameObject audioPanel = gui.audioLanguageSettingsMenu = Panel(canvas, "audioLanguageSettingsMenu", "AUDIO AND LANGUAGE");
-		OptionsAudioLanguage audio = audioPanel.AddComponent<OptionsAudioLanguage>();
-		audio.musicVolumeButton = Setting(audioPanel, "musicVolumeButton", "musicVolumeText", audio.IncreaseMusicVolume, out audio.musicVolumeText);
-		audio.sfxVolumeButton = Setting(audioPanel, "sfxVolumeButton", "sfxVolumeText", audio.IncreaseSFXVolume, out audio.sfxVolumeText);
-		audio.languagebutton = Setting(audioPanel, "languagebutton", "languageText", audio.IncreaseLanguage, out audio.languageText);
-		audio.warningText = Label(audioPanel, "warningText", "THE LANGUAGE CHANGES FULLY AFTER RETURNING TO THE MAIN MENU").gameObject;
-		Button(audioPanel, "OptionsAudioLanguage.ApplySettings", audio.ApplySettings, gui.ExitAudioLanguageSettingsMenu);
-		Button(audioPanel, "OptionsAudioLanguage.CancelSettings", audio.CancelSettings, gui.ExitAudioLanguageSettingsMenu);
+		gui.audioLanguageSettingsMenu = Panel(canvas, "audioLanguageSettingsMenu", "AUDIO AND LANGUAGE");
+		AudioLanguageOptions(gui.audioLanguageSettingsMenu.AddComponent<OptionsAudioLanguage>(), "THE LANGUAGE CHANGES FULLY AFTER RETURNING TO THE MAIN MENU", gui.ExitAudioLanguageSettingsMenu);
 
 		GameObject controlsPanel = gui.controlsMenu = Panel(canvas, "controlsMenu", "CONTROLS");
 		ControlsUI controls = controlsPanel.AddComponent<ControlsUI>();
 		controls.gamepadControlsUI = Label(controlsPanel, "gamepadControlsUI", "GAMEPAD CONTROLS").gameObject;
 		controls.keyboardControlsUI = Label(controlsPanel, "keyboardControlsUI", "KEYBOARD CONTROLS").gameObject;
-		Button(controlsPanel, "ExitControlsMenu", gui.ExitControlsMenu);
+		Buttons(controlsPanel, gui.ExitControlsMenu);
 
 		// The movie is blank; the label stands for its picture.
 		DemoVideo demo = UI("DemoVideo", null, typeof(DemoVideo)).GetComponent<DemoVideo>();
@@ -181,46 +133,11 @@ public static class MainScene
 		Label(demo.videoHolder, "videoLabel", "DEMO VIDEO");
 	}
 
-	static GameObject UI(string name, GameObject parent, params Type[] components)
-	{
-		GameObject go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
-		if (parent != null) go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
-	static Text Label(GameObject parent, string name, string text)
-	{
-		Text label = UI(name, parent, typeof(Text)).GetComponent<Text>();
-		label.text = text;
-		return label;
-	}
-
 	static GameObject Panel(GameObject parent, string name, string title)
 	{
 		GameObject panel = UI(name, parent, typeof(Image));
 		Label(panel, "Title", title);
 		panel.SetActive(false);
 		return panel;
-	}
-
-	static GameObject Button(GameObject go, params UnityAction[] calls)
-	{
-		go.AddComponent<Image>();
-		Button button = go.AddComponent<Button>();
-		foreach (UnityAction call in calls) button.onClick.AddListener(call);
-		return go;
-	}
-
-	static GameObject Button(GameObject parent, string name, params UnityAction[] calls)
-	{
-		return Button(UI(name, parent), calls);
-	}
-
-	/// <summary>A setting's button with its value text inside.</summary>
-	static GameObject Setting(GameObject panel, string name, string textName, UnityAction click, out Text text)
-	{
-		GameObject button = Button(panel, name, click);
-		text = Label(button, textName, "");
-		return button;
 	}
 }

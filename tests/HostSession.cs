@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 
 /// <summary>Runs the start (host/) as a user does: typed commands in, printed lines out.</summary>
 public sealed class HostSession
@@ -14,16 +17,22 @@ public sealed class HostSession
 		return Path.Combine(root, "Data");
 	}
 
-	public static HostSession Run(string commands, string dataPath = null, string options = "")
+	/// <summary>Starts the start on that data folder, its input and output redirected.</summary>
+	public static Process Start(string dataPath, string options = "")
 	{
-		dataPath = dataPath ?? NewDataPath();
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" \"" + dataPath + "\" " + options)
 		{
 			RedirectStandardInput = true,
 			RedirectStandardOutput = true,
 			UseShellExecute = false,
 		};
-		using (Process host = Process.Start(start))
+		return Process.Start(start);
+	}
+
+	public static HostSession Run(string commands, string dataPath = null, string options = "")
+	{
+		dataPath = dataPath ?? NewDataPath();
+		using (Process host = Start(dataPath, options))
 		{
 			host.StandardInput.Write(commands.Replace("; ", "\n") + "\n");
 			host.StandardInput.Close();
@@ -34,6 +43,9 @@ public sealed class HostSession
 	}
 
 	public string SaveFile { get { return Path.Combine(DataPath, "User", "Data", "savedata.dat"); } }
+
+	/// <summary>What each `show` printed, in order.</summary>
+	public List<string> Shows { get { return Regex.Split(Output.Replace("\r", ""), "^> ", RegexOptions.Multiline).Where(b => b.StartsWith("show\n")).ToList(); } }
 
 	/// <summary>The output after the last `show`.</summary>
 	public string LastShow { get { int i = Output.LastIndexOf("> show"); return i < 0 ? "" : Output.Substring(i); } }

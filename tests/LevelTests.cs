@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -17,7 +18,7 @@ public class LevelTests
 	/// From the start menu into a match: versus settings clicked, players joined (in team mode each
 	/// steps Right to its team), bots added, the level stepped to; waits until the fighters spawned.
 	/// </summary>
-	static string Match(string settings = "", int players = 2, int bots = 0, int[] teams = null, int level = 0, bool untilSpawn = true)
+	internal static string Match(string settings = "", int players = 2, int bots = 0, int[] teams = null, int level = 0, bool untilSpawn = true)
 	{
 		List<string> c = new List<string> { "click LoadMainMenu", "click LoadPlayMenu", "click LoadVersusModeSettingsMenu" };
 		c.AddRange(settings.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(s => "click " + s.Trim()));
@@ -59,11 +60,6 @@ public class LevelTests
 	/// <summary>Versus settings: the weapon button clicked n times (pistol, then shotgun, grenade launcher, bazooka, none).</summary>
 	static string Weapon(int clicks) { return string.Join(",", Enumerable.Repeat("startingRangedWeaponButton", clicks)); }
 
-	static List<string> Shows(HostSession s)
-	{
-		return Regex.Split(s.Output.Replace("\r", ""), "^> ", RegexOptions.Multiline).Where(b => b.StartsWith("show\n")).ToList();
-	}
-
 	static string Text(string show, string name)
 	{
 		Match m = Regex.Match(show, "^text " + Regex.Escape(name) + ": (.*)$", RegexOptions.Multiline);
@@ -75,15 +71,17 @@ public class LevelTests
 	{
 		Match m = Regex.Match(show, "^" + who + @" at (\((\S+), \S+, (\S+)\)) (\w+)$", RegexOptions.Multiline);
 		if (!m.Success) return null;
-		return (m.Groups[1].Value, float.Parse(m.Groups[2].Value.TrimEnd(','), System.Globalization.CultureInfo.InvariantCulture), float.Parse(m.Groups[3].Value.TrimEnd(','), System.Globalization.CultureInfo.InvariantCulture), m.Groups[4].Value);
+		return (m.Groups[1].Value, Number(m.Groups[2].Value), Number(m.Groups[3].Value), m.Groups[4].Value);
 	}
 
 	/// <summary>The camera's position and orthographic size.</summary>
 	static float[] Camera(string show)
 	{
 		Match m = Regex.Match(show, @"^camera at \((\S+), (\S+), (\S+)\) size (\S+)$", RegexOptions.Multiline);
-		return m.Groups.Cast<Group>().Skip(1).Select(g => float.Parse(g.Value.TrimEnd(','), System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+		return m.Groups.Cast<Group>().Skip(1).Select(g => Number(g.Value)).ToArray();
 	}
+
+	static float Number(string s) { return float.Parse(s.TrimEnd(','), CultureInfo.InvariantCulture); }
 
 	static void AssertTexts(string show, params string[] pairs)
 	{
@@ -95,7 +93,7 @@ public class LevelTests
 	[Fact]
 	public void Job11_LevelIntroThenPlayersAndBotsSpawnAtSpawnPoints()
 	{
-		List<string> s = Shows(HostSession.Run(Match(players: 1, bots: 1, level: 1, untilSpawn: false) + "wait 2.5; show; wait 1.5; show; wait 2.5; show"));
+		List<string> s = HostSession.Run(Match(players: 1, bots: 1, level: 1, untilSpawn: false) + "wait 2.5; show; wait 1.5; show; wait 2.5; show").Shows;
 		Assert.Contains("scene Level_Abandoned_Pier", s[0]);
 		Assert.Null(Text(s[0], "levelIntroTitle"));
 		Assert.Null(Fighter(s[0], "player 0"));
@@ -111,9 +109,9 @@ public class LevelTests
 	[Fact]
 	public void Job12_PlayerMovesRollsAttacksDefendsShootsAndThrows()
 	{
-		List<string> s = Shows(HostSession.Run(Match() + "show; hold 0 Strafe 1; wait 0.5; show; release 0 Strafe; press 0 Roll; show; wait 0.6; show; "
+		List<string> s = HostSession.Run(Match() + "show; hold 0 Strafe 1; wait 0.5; show; release 0 Strafe; press 0 Roll; show; wait 0.6; show; "
 			+ "press 0 Attack; show; wait 0.6; hold 0 AdvancedAttackX -1; wait 0.05; release 0 AdvancedAttackX; show; wait 0.6; show; "
-			+ "press 0 Defend; show; wait 0.6; press 0 Shoot; wait 0.05; show; wait 0.5; press 0 Throw; wait 0.05; show"));
+			+ "press 0 Defend; show; wait 0.6; press 0 Shoot; wait 0.05; show; wait 0.5; press 0 Throw; wait 0.05; show").Shows;
 		var p = s.Select(x => Fighter(x, "player 0").Value).ToList();
 		Assert.True(p[1].x > p[0].x + 1.5f && p[1].z == p[0].z, "moves east");
 		Assert.Equal("roll", p[2].state);
@@ -131,8 +129,8 @@ public class LevelTests
 	[Fact]
 	public void Job13_StartingWeaponFollowsTheSettingAndAThrownKatanaIsPickedUp()
 	{
-		List<string> s = Shows(HostSession.Run(Match(Weapon(2)) + Duel("3.4")
-			+ "show; press 0 Throw; wait 0.05; show; wait 0.5; show; hold 0 Move 1; wait 2.5; release 0 Move; show"));
+		List<string> s = HostSession.Run(Match(Weapon(2)) + Duel("3.4")
+			+ "show; press 0 Throw; wait 0.05; show; wait 0.5; show; hold 0 Move 1; wait 2.5; release 0 Move; show").Shows;
 		Assert.Contains("player 0 holds katana grenadeLauncher (3 shots)", s[0]);
 		Assert.Contains("player 1 holds katana grenadeLauncher (3 shots)", s[0]);
 		Assert.Contains("player 0 holds grenadeLauncher (3 shots)", s[1]);
@@ -141,7 +139,7 @@ public class LevelTests
 		Assert.Contains("player 0 holds katana grenadeLauncher (3 shots)", s[3]);
 		Assert.DoesNotContain("katana at", s[3]);
 
-		string none = Shows(HostSession.Run(Match(Weapon(4), players: 1, bots: 1) + "show"))[0];
+		string none = HostSession.Run(Match(Weapon(4), players: 1, bots: 1) + "show").Shows[0];
 		Assert.Matches("player 0 holds katana( invulnerable)? team", none);
 		Assert.Matches("bot 1 holds katana( invulnerable)? team", none);
 	}
@@ -149,7 +147,7 @@ public class LevelTests
 	[Fact]
 	public void Job14_BotFindsATargetChasesFightsAndKills()
 	{
-		List<string> s = Shows(HostSession.Run(Match(Weapon(4), players: 1, bots: 1) + Times("wait 0.05; show", 200)));
+		List<string> s = HostSession.Run(Match(Weapon(4), players: 1, bots: 1) + Times("wait 0.05; show", 200)).Shows;
 		List<string> states = s.Select(x => Fighter(x, "bot 1")?.state).ToList();
 		Assert.Contains("chase", states);
 		Assert.True(states.Contains("fight") || states.Contains("delay"), "fights");
@@ -169,7 +167,7 @@ public class LevelTests
 	public void Job15_EachGunKills(int clicks, string bullet, bool explodes)
 	{
 		HostSession run = HostSession.Run(Match(Weapon(clicks)) + Duel("3.4") + "press 0 Shoot; wait 0.05; show; wait 1; show");
-		List<string> s = Shows(run);
+		List<string> s = run.Shows;
 		Assert.Contains("bullet " + bullet + " at", s[0]);
 		Assert.Equal("1", Text(s[1], "characterScoresGUI0"));
 		Assert.Null(Fighter(s[1], "player 1"));
@@ -180,12 +178,12 @@ public class LevelTests
 	[Fact]
 	public void Job16_MeleeKillClashAndBlock()
 	{
-		string kill = Shows(HostSession.Run(Match() + Duel("4.6") + "press 0 Attack; wait 0.02; show"))[0];
+		string kill = HostSession.Run(Match() + Duel("4.6") + "press 0 Attack; wait 0.02; show").Shows[0];
 		Assert.Equal("attack", Fighter(kill, "player 0")?.state);
 		Assert.Null(Fighter(kill, "player 1"));
 		Assert.Equal("1", Text(kill, "characterScoresGUI0"));
 
-		List<string> clash = Shows(HostSession.Run(Match() + Duel("4.43") + "hold 0 Attack; hold 1 Attack; wait 0.03; show; release 0 Attack; release 1 Attack; wait 0.3; show"));
+		List<string> clash = HostSession.Run(Match() + Duel("4.43") + "hold 0 Attack; hold 1 Attack; wait 0.03; show; release 0 Attack; release 1 Attack; wait 0.3; show").Shows;
 		Assert.Equal("hit", Fighter(clash[0], "player 0")?.state);
 		Assert.Equal("hit", Fighter(clash[0], "player 1")?.state);
 		Assert.Contains("effect sparkParticle", clash[0]);
@@ -193,7 +191,7 @@ public class LevelTests
 		Assert.Equal("0", Text(clash[1], "characterScoresGUI0"));
 		Assert.Equal("0", Text(clash[1], "characterScoresGUI1"));
 
-		string block = Shows(HostSession.Run(Match() + Duel("4.43") + "press 1 Defend; wait 0.05; press 0 Attack; wait 0.02; show"))[0];
+		string block = HostSession.Run(Match() + Duel("4.43") + "press 1 Defend; wait 0.05; press 0 Attack; wait 0.02; show").Shows[0];
 		Assert.Equal("hit", Fighter(block, "player 0")?.state);
 		Assert.Equal("defend", Fighter(block, "player 1")?.state);
 		Assert.Contains("effect sparkParticle", block);
@@ -203,8 +201,8 @@ public class LevelTests
 	[Fact]
 	public void Job17_RagdollRespawnDeathScreenAndHitSlowMotion()
 	{
-		List<string> s = Shows(HostSession.Run(Match() + Duel("4.43") + "hold 0 Attack; hold 1 Attack; wait 0.03; show; release 0 Attack; release 1 Attack; wait 1; show; "
-			+ "press 0 Shoot; wait 0.45; show; wait 1.5; show"));
+		List<string> s = HostSession.Run(Match() + Duel("4.43") + "hold 0 Attack; hold 1 Attack; wait 0.03; show; release 0 Attack; release 1 Attack; wait 1; show; "
+			+ "press 0 Shoot; wait 0.45; show; wait 1.5; show").Shows;
 		Assert.Contains("timeScale 0.1\n", s[0]);
 		Assert.Contains("timeScale 1\n", s[1]);
 		var victim = Fighter(s[1], "player 1").Value;
@@ -222,20 +220,20 @@ public class LevelTests
 	[Fact]
 	public void Job18_ScoreStockAndTeamMatchesEndWithWinnerAndStats()
 	{
-		string score = Shows(HostSession.Run(Match("matchLimitButton") + Duel("3.4") + "press 0 Shoot; wait 6; show"))[0];
+		string score = HostSession.Run(Match("matchLimitButton") + Duel("3.4") + "press 0 Shoot; wait 6; show").Shows[0];
 		Assert.Contains("timeScale 0\n", score);
 		AssertTexts(score, "versusModeWinnerText", "PLAYER 1 IS THE WINNER",
 			"gameOverVersusModeCharacterStats0_Name", "PLAYER 1", "gameOverVersusModeCharacterStats0_Kills", "1", "gameOverVersusModeCharacterStats0_Deaths", "0", "gameOverVersusModeCharacterStats0_Difference", "1",
 			"gameOverVersusModeCharacterStats1_Name", "PLAYER 2", "gameOverVersusModeCharacterStats1_Kills", "0", "gameOverVersusModeCharacterStats1_Deaths", "1", "gameOverVersusModeCharacterStats1_Difference", "-1");
 		Assert.Null(Text(score, "gameOverVersusModeCharacterStats2_Name"));
 
-		List<string> stock = Shows(HostSession.Run(Match("matchTypeButton, matchLimitButton") + Duel("3.4") + "press 0 Shoot; wait 2.5; show; wait 4; show"));
+		List<string> stock = HostSession.Run(Match("matchTypeButton, matchLimitButton") + Duel("3.4") + "press 0 Shoot; wait 2.5; show; wait 4; show").Shows;
 		Assert.Equal("1", Text(stock[0], "characterScoresGUI0"));
 		Assert.Equal("0", Text(stock[0], "characterScoresGUI1"));
 		Assert.Null(Fighter(stock[0], "player 1"));
 		AssertTexts(stock[1], "versusModeWinnerText", "PLAYER 1 IS THE WINNER", "gameOverVersusModeCharacterStats1_Deaths", "1");
 
-		string team = Shows(HostSession.Run(Match("teamModeButton, matchLimitButton", teams: new[] { 0, 1 }) + Duel("3.4") + "press 0 Shoot; wait 6; show"))[0];
+		string team = HostSession.Run(Match("teamModeButton, matchLimitButton", teams: new[] { 0, 1 }) + Duel("3.4") + "press 0 Shoot; wait 6; show").Shows[0];
 		AssertTexts(team, "versusModeWinnerText", "BLUE TEAM IS THE WINNER",
 			"gameOverVersusModeTeamStats0_Name", "BLUE TEAM", "gameOverVersusModeTeamStats0_Kills", "1", "gameOverVersusModeTeamStats0_Deaths", "0",
 			"gameOverVersusModeTeamStats1_Name", "RED TEAM", "gameOverVersusModeTeamStats1_Kills", "0", "gameOverVersusModeTeamStats1_Deaths", "1",
@@ -249,7 +247,7 @@ public class LevelTests
 		HostSession run = HostSession.Run(Match() + Duel("3.4") + "press 0 Shoot; wait 2.5; press 1 Pause; show; click LoadOptionsMenu; show; click LoadGameplaySettingsMenu; show; "
 			+ "click deathEffectButton; show; click OptionsGameplay.ApplySettings; click LoadAudioLanguageSettingsMenu; select musicVolumeButton; press 0 Left; show; "
 			+ "click OptionsAudioLanguage.ApplySettings; click ExitOptionsMenu; show; click UnpauseLevel; show");
-		List<string> s = Shows(run);
+		List<string> s = run.Shows;
 		Assert.Contains("timeScale 0\n", s[0]);
 		AssertTexts(s[0], "pauseMenuTitle", "PLAYER 2 PAUSE", "pauseMenuCharacterStats0_Name", "PLAYER 1", "pauseMenuCharacterStats0_Kills", "1",
 			"pauseMenuCharacterStats1_Name", "PLAYER 2", "pauseMenuCharacterStats1_Deaths", "1", "pauseMenuCharacterStats1_Difference", "-1");
@@ -269,16 +267,16 @@ public class LevelTests
 	[Fact]
 	public void Job20_RestartChangeLevelAndExitToMain()
 	{
-		List<string> s = Shows(HostSession.Run(Match("matchLimitButton") + Duel("3.4") + "press 0 Shoot; wait 6; click RestartLevel; wait 2; show; wait 3; show; "
-			+ "press 0 Pause; click ExitLevel; wait 2.1; show"));
+		List<string> s = HostSession.Run(Match("matchLimitButton") + Duel("3.4") + "press 0 Shoot; wait 6; click RestartLevel; wait 2; show; wait 3; show; "
+			+ "press 0 Pause; click ExitLevel; wait 2.1; show").Shows;
 		AssertTexts(s[0], "levelIntroTitle", "SANDBOX", "characterScoresGUI0", "0", "versusModeWinnerText", null);
 		Assert.DoesNotContain("ragdoll", s[0]);
 		Assert.Contains(Fighter(s[1], "player 0")?.at, SpawnPoints);
 		Assert.Contains(Fighter(s[1], "player 1")?.at, SpawnPoints);
 		Assert.Contains("scene Main", s[2]);
 
-		List<string> change = Shows(HostSession.Run(Match("matchLimitButton") + Duel("3.4") + "press 0 Shoot; wait 6; click LoadVersusModeLevelChangeMenu; click changeLevelButton; show; "
-			+ "click StartLoadingLevel; wait 4; show"));
+		List<string> change = HostSession.Run(Match("matchLimitButton") + Duel("3.4") + "press 0 Shoot; wait 6; click LoadVersusModeLevelChangeMenu; click changeLevelButton; show; "
+			+ "click StartLoadingLevel; wait 4; show").Shows;
 		Assert.Equal("ABANDONED PIER", Text(change[0], "levelName"));
 		Assert.Contains("scene Level_Abandoned_Pier", change[1]);
 		Assert.Equal("ABANDONED PIER", Text(change[1], "levelIntroTitle"));
@@ -287,7 +285,7 @@ public class LevelTests
 	[Fact]
 	public void Job21_CameraFollowsTheFightersShakesAndFramesTheWinner()
 	{
-		List<string> s = Shows(HostSession.Run(Match("matchLimitButton") + Duel("3.4") + "show; press 0 Shoot; show; wait 0.02; show; wait 0.02; show; wait 5; show"));
+		List<string> s = HostSession.Run(Match("matchLimitButton") + Duel("3.4") + "show; press 0 Shoot; show; wait 0.02; show; wait 0.02; show; wait 5; show").Shows;
 		float[] follow = Camera(s[0]);
 		Assert.Equal(-2f, follow[0]);
 		Assert.True(follow[2] < -46.5f && follow[1] == 31f && follow[3] == 10f, "eases from (0, 31, -45) toward the fighters in the south-west, by 2 at most");
@@ -302,8 +300,8 @@ public class LevelTests
 	[InlineData(true)]
 	public void TeammatesAreHitOnlyWithFriendlyFireAndNeverScore(bool friendlyFire)
 	{
-		List<string> s = Shows(HostSession.Run(Match("teamModeButton, matchLimitButton" + (friendlyFire ? ", friendlyFireButton" : ""), teams: new[] { 0, 0 })
-			+ Duel("4.6") + "press 0 Attack; wait 0.1; show; wait 4; show"));
+		List<string> s = HostSession.Run(Match("teamModeButton, matchLimitButton" + (friendlyFire ? ", friendlyFireButton" : ""), teams: new[] { 0, 0 })
+			+ Duel("4.6") + "press 0 Attack; wait 0.1; show; wait 4; show").Shows;
 		Assert.Equal(friendlyFire, Fighter(s[0], "player 1") == null);
 		Assert.Equal(friendlyFire, s[0].Contains("ragdoll at"));
 		Assert.Equal("0", Text(s[1], "teamScoresGUI0"));
@@ -316,7 +314,7 @@ public class LevelTests
 	[InlineData("matchTypeButton, matchLimitButton, matchLimitButton", "characterScoresGUI1")]
 	public void TwoPointAndTwoStockMatchesGoOnAfterOneKillAndEndAfterTwo(string settings, string tally)
 	{
-		List<string> s = Shows(HostSession.Run(Match(settings) + Duel("3.4") + "press 0 Shoot; wait 2.5; show; " + Return + "show; press 0 Shoot; wait 6; show"));
+		List<string> s = HostSession.Run(Match(settings) + Duel("3.4") + "press 0 Shoot; wait 2.5; show; " + Return + "show; press 0 Shoot; wait 6; show").Shows;
 		Assert.Equal("1", Text(s[0], tally));
 		Assert.NotNull(Fighter(s[0], "player 1"));
 		Assert.Null(Text(s[1], "versusModeWinnerText"));

@@ -1,4 +1,4 @@
-using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -9,7 +9,8 @@ using Xunit;
 public class MainMenuTests
 {
 	const string Options = "click LoadMainMenu; click LoadOptionsMenu; ";
-	const string PlayerSelect = "click LoadMainMenu; click LoadPlayMenu; click LoadVersusModeSettingsMenu; click ApplyMatchSettings; ";
+	const string VersusSettings = "click LoadMainMenu; click LoadPlayMenu; click LoadVersusModeSettingsMenu; ";
+	const string PlayerSelect = VersusSettings + "click ApplyMatchSettings; ";
 	const string OnePlayerAndABot = PlayerSelect + "press 0 Join; press 0 Accept; press 0 Accept; press 0 Right; press 0 Accept; ";
 
 	/// <summary>Runs the commands; every click finds its button and no message method throws.</summary>
@@ -21,24 +22,22 @@ public class MainMenuTests
 		return session;
 	}
 
-	/// <summary>What each `show` printed, in order.</summary>
-	static string[] Shows(HostSession session)
+	/// <summary>Asserts that the output (of a `show`, or of the whole run) has each of the lines.</summary>
+	static void Shown(string show, params string[] lines)
 	{
-		return session.Output.Split("> show").Skip(1).ToArray();
+		foreach (string line in lines) Assert.Contains(line, show);
 	}
 
 	[Fact]
 	public void Job01_BootWritesTheSaveFileThenLoadsIt()
 	{
 		HostSession first = Run("show");
-		Assert.Contains("text BuildInformation: BUILD 22 | VERSION 0.11", first.LastShow);
-		Assert.Contains("screen 1920 x 1080 fullscreen", first.LastShow);
+		Shown(first.LastShow, "text BuildInformation: BUILD 22 | VERSION 0.11", "screen 1920 x 1080 fullscreen");
 		string saved = File.ReadAllText(first.SaveFile);
 		Assert.Contains("\"resolution\":13", saved);
 		File.WriteAllText(first.SaveFile, saved.Replace("\"resolution\":13", "\"resolution\":2").Replace("\"fps\":false", "\"fps\":true"));
 		HostSession second = Run("wait 1; show", first.DataPath);
-		Assert.Contains("screen 1280 x 720 fullscreen", second.LastShow);
-		Assert.Contains("text fps: ", second.LastShow);
+		Shown(second.LastShow, "screen 1280 x 720 fullscreen", "text fps: ");
 		File.WriteAllText(first.SaveFile, "not a save");
 		HostSession third = Run("show", first.DataPath);
 		Assert.Contains("screen 1920 x 1080 fullscreen", third.LastShow);
@@ -59,13 +58,9 @@ public class MainMenuTests
 	{
 		HostSession s = Run(Options + "click LoadDisplaySettingsMenu; select resolutionButton; press 0 Right; select windowModeButton; press 0 Right; click OptionsDisplay.ApplySettings; show; wait 10.5; show; "
 			+ "select resolutionButton; press 0 Right; press 0 Right; click OptionsDisplay.ApplySettings; click ApplySetings; wait 11; show");
-		string[] shows = Shows(s);
-		Assert.Contains("screen 1024 x 768 windowed", shows[0]);
-		Assert.Contains("text timerText: REVERTING BACK IN 10 SECONDS", shows[0]);
-		Assert.Contains("screen 1920 x 1080 fullscreen", shows[1]);
-		Assert.Contains("text Title: DISPLAY", shows[1]);
-		Assert.Contains("screen 1152 x 864 fullscreen", shows[2]);
-		Assert.Contains("text Title: OPTIONS", shows[2]);
+		Shown(s.Shows[0], "screen 1024 x 768 windowed", "text timerText: REVERTING BACK IN 10 SECONDS");
+		Shown(s.Shows[1], "screen 1920 x 1080 fullscreen", "text Title: DISPLAY");
+		Shown(s.Shows[2], "screen 1152 x 864 fullscreen", "text Title: OPTIONS");
 		Assert.Contains("\"resolution\":1,\"fullscreen\":true", File.ReadAllText(s.SaveFile));
 	}
 
@@ -74,10 +69,8 @@ public class MainMenuTests
 	{
 		HostSession s = Run(Options + "click LoadGameplaySettingsMenu; select fpsButton; press 0 Right; select deathEffectButton; press 0 Right; show; click OptionsGameplay.ApplySettings; "
 			+ "click LoadGameplaySettingsMenu; select fpsButton; press 0 Right; show; click OptionsGameplay.CancelSettings; show");
-		string[] shows = Shows(s);
-		Assert.Contains("text fps: ", shows[0]);
-		Assert.Contains("text fpsText: ON", shows[0]);
-		Assert.Contains("text deathEffectText: OFF", shows[0]);
+		List<string> shows = s.Shows;
+		Shown(shows[0], "text fps: ", "text fpsText: ON", "text deathEffectText: OFF");
 		Assert.Contains("\"deathEffect\":false,\"fps\":true", File.ReadAllText(s.SaveFile));
 		Assert.DoesNotContain("text fps: ", shows[1]);
 		Assert.Contains("text fps: ", shows[2]);
@@ -88,12 +81,8 @@ public class MainMenuTests
 	{
 		HostSession s = Run(Options + "click LoadAudioLanguageSettingsMenu; select musicVolumeButton; press 0 Left; press 0 Left; press 0 Left; select sfxVolumeButton; press 0 Left; "
 			+ "select languagebutton; press 0 Right; show; click OptionsAudioLanguage.ApplySettings; show");
-		string[] shows = Shows(s);
-		Assert.Contains("text musicVolumeText: 70%", shows[0]);
-		Assert.Contains("text sfxVolumeText: 90%", shows[0]);
-		Assert.Contains("text languageText: NEDERLANDS", shows[0]);
-		Assert.Contains("language English", shows[0]);
-		Assert.Contains("language Dutch", shows[1]);
+		Shown(s.Shows[0], "text musicVolumeText: 70%", "text sfxVolumeText: 90%", "text languageText: NEDERLANDS", "language English");
+		Shown(s.Shows[1], "language Dutch");
 		string saved = File.ReadAllText(s.SaveFile);
 		Assert.Contains("\"language\":1,", saved);
 		Assert.Contains("\"musicVolume\":7,\"sfxVolume\":9", saved);
@@ -104,7 +93,7 @@ public class MainMenuTests
 	{
 		HostSession s = Run(Options + "click LoadControlsMenu; show; click ExitControlsMenu; click LoadGameplaySettingsMenu; select updateControlsUIButton; press 0 Right; "
 			+ "click OptionsGameplay.ApplySettings; click LoadControlsMenu; show");
-		string[] shows = Shows(s);
+		List<string> shows = s.Shows;
 		Assert.Contains("text gamepadControlsUI", shows[0]);
 		Assert.DoesNotContain("keyboardControlsUI", shows[0]);
 		Assert.Contains("text keyboardControlsUI", shows[1]);
@@ -116,57 +105,45 @@ public class MainMenuTests
 	public void Job07_VersusSettingsCycleAndApplyToGameData()
 	{
 		// Back from player select, the settings screen reads GameData again.
-		HostSession s = Run("click LoadMainMenu; click LoadPlayMenu; click LoadVersusModeSettingsMenu; select matchTypeButton; press 0 Right; select matchLimitButton; press 0 Right; "
+		HostSession s = Run(VersusSettings + "select matchTypeButton; press 0 Right; select matchLimitButton; press 0 Right; "
 			+ "select teamModeButton; press 0 Right; select friendlyFireButton; press 0 Left; select startingRangedWeaponButton; press 0 Left; press 0 Left; click ApplyMatchSettings; press 0 Cancel; show");
-		Assert.Contains("text matchTypeText: STOCK", s.LastShow);
-		Assert.Contains("text matchLimitText: 1 LIFE", s.LastShow);
-		Assert.Contains("text teamModeText: ON", s.LastShow);
-		Assert.Contains("text friendlyFireText: ON", s.LastShow);
-		Assert.Contains("text startingRangedWeapon: BAZOOKA", s.LastShow);
+		Shown(s.LastShow, "text matchTypeText: STOCK", "text matchLimitText: 1 LIFE", "text teamModeText: ON", "text friendlyFireText: ON", "text startingRangedWeapon: BAZOOKA");
 	}
 
 	[Fact]
 	public void Job08_PlayerSelectJoinColoursReadyAndStart()
 	{
-		HostSession s = Run(PlayerSelect + "press 0 Join; press 1 Join; show; press 1 Left; press 0 Accept; press 1 Accept; show; press 1 Right; press 1 Accept; show; press 0 Accept; show");
-		string[] shows = Shows(s);
-		Assert.Contains("Color_Text: BLUE", shows[0]);
-		Assert.Contains("Color_Text: RED", shows[0]);
-		Assert.Contains("Text_Color: BLUE CHARACTER", shows[1]);
-		Assert.Contains("Color_Text: BLUE", shows[1]); // player 2 is refused the colour player 1 holds
+		List<string> shows = Run(PlayerSelect + "press 0 Join; press 1 Join; show; press 1 Left; press 0 Accept; press 1 Accept; show; press 1 Right; press 1 Accept; show; press 0 Accept; show").Shows;
+		Shown(shows[0], "Color_Text: BLUE", "Color_Text: RED");
+		Shown(shows[1], "Text_Color: BLUE CHARACTER", "Color_Text: BLUE"); // player 2 is refused the colour player 1 holds
 		Assert.Single(Regex.Matches(shows[1], "Ready: READY"));
-		Assert.Contains("Text_Color: RED CHARACTER", shows[2]);
-		Assert.Contains("text startText", shows[2]);
-		Assert.Contains("text Title: BOT SELECT", shows[3]);
+		Shown(shows[2], "Text_Color: RED CHARACTER", "text startText");
+		Shown(shows[3], "text Title: BOT SELECT");
 	}
 
 	[Fact]
 	public void Job09_BotSelectNeedsTwoFighters()
 	{
-		HostSession s = Run(PlayerSelect + "press 0 Join; press 0 Accept; press 0 Accept; press 0 Accept; show; press 0 Right; press 0 Accept; show");
-		string[] shows = Shows(s);
-		Assert.Contains("text Title: BOT SELECT", shows[0]);
-		Assert.Contains("text numberOfBotsJoined: 0", shows[0]);
-		Assert.Contains("text Title: LEVEL SELECT", shows[1]);
+		List<string> shows = Run(PlayerSelect + "press 0 Join; press 0 Accept; press 0 Accept; press 0 Accept; show; press 0 Right; press 0 Accept; show").Shows;
+		Shown(shows[0], "text Title: BOT SELECT", "text numberOfBotsJoined: 0");
+		Shown(shows[1], "text Title: LEVEL SELECT");
 	}
 
 	[Fact]
 	public void Job10_LevelSelectLoadsTheChosenLevel()
 	{
-		HostSession s = Run(OnePlayerAndABot + "select changeLevelButton; press 0 Right; show; click StartLoadingLevel; wait 1.8; show; wait 0.3; show");
-		string[] shows = Shows(s);
-		Assert.Contains("text levelName: ABANDONED PIER", shows[0]);
-		Assert.Contains("scene Main", shows[1]);
-		Assert.Contains("scene Level_Abandoned_Pier", shows[2]);
+		List<string> shows = Run(OnePlayerAndABot + "select changeLevelButton; press 0 Right; show; click StartLoadingLevel; wait 1.8; show; wait 0.3; show").Shows;
+		Shown(shows[0], "text levelName: ABANDONED PIER");
+		Shown(shows[1], "scene Main");
+		Shown(shows[2], "scene Level_Abandoned_Pier");
 	}
 
 	[Fact]
 	public void Job23_DemoVideoAfterThirtySecondsIdleStoppedByInput()
 	{
-		HostSession s = Run("wait 29; show; wait 2; show; press 0 Accept; show");
-		string[] shows = Shows(s);
+		List<string> shows = Run("wait 29; show; wait 2; show; press 0 Accept; show").Shows;
 		Assert.DoesNotContain("DEMO VIDEO", shows[0]);
-		Assert.Contains("text videoLabel: DEMO VIDEO", shows[1]);
+		Shown(shows[1], "text videoLabel: DEMO VIDEO");
 		Assert.DoesNotContain("DEMO VIDEO", shows[2]);
 	}
 
@@ -181,9 +158,8 @@ public class MainMenuTests
 	public void Job25_SteamButtonShownAndLinksPrinted()
 	{
 		HostSession s = Run("show; click OpenSteamGreenlightPage; click LoadMainMenu; click OpenFeedbackForm");
-		Assert.Contains("text Steam_Text", s.LastShow);
-		Assert.Contains("OpenURL: http://steamcommunity.com/sharedfiles/filedetails/?id=748201804", s.Output);
-		Assert.Contains("OpenURL: https://docs.google.com/forms/d/e/FEEDBACK_FORM_ID/viewform", s.Output);
+		Shown(s.LastShow, "text Steam_Text");
+		Shown(s.Output, "OpenURL: http://steamcommunity.com/sharedfiles/filedetails/?id=748201804", "OpenURL: https://docs.google.com/forms/d/e/FEEDBACK_FORM_ID/viewform");
 	}
 
 	[Fact]
@@ -191,8 +167,7 @@ public class MainMenuTests
 	{
 		string data = HostSession.NewDataPath();
 		string save = Path.Combine(data, "User", "Data", "savedata.dat");
-		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" \"" + data + "\"") { RedirectStandardInput = true, RedirectStandardOutput = true };
-		using (Process host = Process.Start(start))
+		using (Process host = HostSession.Start(data))
 		{
 			host.StandardInput.Write("click LoadMainMenu\nshow\n");
 			while (host.StandardOutput.ReadLine() != "> show") { }
