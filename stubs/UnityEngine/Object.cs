@@ -259,7 +259,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute))) continue;
 					bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField)) || IsStubType(t);
 					if (!serialized) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
