@@ -19,7 +19,6 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material material = new Material();
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 		void ICloneFixup.AfterClone() { material = new Material { color = material.color }; }
 	}
 	public class MeshRenderer : Renderer { }
@@ -42,11 +41,9 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		readonly bool alpha;
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = width; this.height = height; alpha = format == TextureFormat.RGBA32; }
 		/// <summary>No renderer: the pixels read stay blank.</summary>
 		public void ReadPixels(Rect source, int destX, int destY) { }
-		public void Apply() { }
 
 		/// <summary>A real PNG of the (blank) pixels.</summary>
 		public byte[] EncodeToPNG()
@@ -145,14 +142,10 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop;
-		public float volume = 1f;
-		public float pitch = 1f;
-		public bool playOnAwake;
 		[NonSerialized] float startedAt = -1f;
 		public bool isPlaying { get { return startedAt >= 0 && (loop || clip == null || Time.time - startedAt < clip.length) && gameObject.activeInHierarchy; } }
 		public void Play() { startedAt = Time.time; }
 		public void Stop() { startedAt = -1f; }
-		public void PlayOneShot(AudioClip c) { clip = c; Play(); }
 	}
 
 	/// <summary>Counts what it emits.</summary>

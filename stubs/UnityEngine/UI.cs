@@ -12,7 +12,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (UnityAction a in listeners.ToList()) a(); }
 	}
 }
@@ -64,7 +63,6 @@ namespace UnityEngine.UI
 	public class Selectable : Behaviour
 	{
 		public bool interactable = true;
-		public void Select() { EventSystems.EventSystem.current?.SetSelectedGameObject(gameObject); }
 	}
 
 	public class Button : Selectable
