@@ -25,7 +25,6 @@ namespace Rewired
 	{
 		internal readonly List<Player> all = Enumerable.Range(0, 4).Select(i => new Player(i)).ToList();
 		public Player GetPlayer(int playerId) { return all[playerId]; }
-		public IList<Player> Players { get { return all; } }
 	}
 
 	public class Player
@@ -87,7 +86,7 @@ namespace Rewired
 	/// <summary>Saves each player's enabled map categories to persistentDataPath/Rewired/UserData.json.</summary>
 	public class UserDataStore
 	{
-		public string path { get { return Path.Combine(Application.persistentDataPath, "Rewired", "UserData.json"); } }
+		string path { get { return Path.Combine(Application.persistentDataPath, "Rewired", "UserData.json"); } }
 
 		public void Save()
 		{

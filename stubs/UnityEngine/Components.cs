@@ -3,6 +3,7 @@
 // (recording what plays), particles, trails, and the Animator with its states and
 // StateMachineBehaviours, which the start sets up as an animator controller asset would.
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -24,14 +25,14 @@ namespace UnityEngine
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
 
-	public class TrailRenderer : Renderer { public float time = 0.2f; public void Clear() { } }
+	public class TrailRenderer : Renderer { }
 
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
+		public int width { get; set; }
+		public int height { get; set; }
 	}
-	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+	public enum TextureFormat { RGB24 = 3 }
 	public struct Rect
 	{
 		public float x, y, width, height;
@@ -40,27 +41,25 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		readonly bool alpha;
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = width; this.height = height; alpha = format == TextureFormat.RGBA32; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = width; this.height = height; }
 		/// <summary>No renderer: the pixels read stay blank.</summary>
 		public void ReadPixels(Rect source, int destX, int destY) { }
 
-		/// <summary>A real PNG of the (blank) pixels.</summary>
+		/// <summary>A real RGB PNG of the (blank) pixels.</summary>
 		public byte[] EncodeToPNG()
 		{
-			int channels = alpha ? 4 : 3;
 			MemoryStream png = new MemoryStream();
 			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
 			byte[] header = new byte[13];
-			BigEndian(header, 0, (uint)width);
-			BigEndian(header, 4, (uint)height);
+			BinaryPrimitives.WriteUInt32BigEndian(header, (uint)width);
+			BinaryPrimitives.WriteUInt32BigEndian(header.AsSpan(4), (uint)height);
 			header[8] = 8;
-			header[9] = (byte)(alpha ? 6 : 2);
+			header[9] = 2;
 			Chunk(png, "IHDR", header);
 			MemoryStream raw = new MemoryStream();
 			using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Fastest, true))
 			{
-				byte[] row = new byte[1 + width * channels];
+				byte[] row = new byte[1 + width * 3];
 				for (int y = 0; y < height; y++) z.Write(row);
 			}
 			Chunk(png, "IDAT", raw.ToArray());
@@ -68,12 +67,10 @@ namespace UnityEngine
 			return png.ToArray();
 		}
 
-		static void BigEndian(byte[] b, int at, uint v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
-
 		static void Chunk(Stream s, string type, byte[] data)
 		{
 			byte[] b = new byte[4];
-			BigEndian(b, 0, (uint)data.Length);
+			BinaryPrimitives.WriteUInt32BigEndian(b, (uint)data.Length);
 			s.Write(b);
 			byte[] typed = System.Text.Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
 			s.Write(typed);
@@ -83,7 +80,7 @@ namespace UnityEngine
 				crc ^= x;
 				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
 			}
-			BigEndian(b, 0, ~crc);
+			BinaryPrimitives.WriteUInt32BigEndian(b, ~crc);
 			s.Write(b);
 		}
 	}
@@ -156,11 +153,7 @@ namespace UnityEngine
 		public void Emit(int count) { emitted += count; }
 	}
 
-	public struct AnimatorStateInfo
-	{
-		public int shortNameHash;
-		public float length;
-	}
+	public struct AnimatorStateInfo { }
 
 	public abstract class StateMachineBehaviour
 	{
@@ -216,16 +209,14 @@ namespace UnityEngine
 			Exit();
 			current = next;
 			enteredAt = Time.time;
-			foreach (StateMachineBehaviour b in next.behaviours) b.OnStateEnter(this, Info(next), 0);
+			foreach (StateMachineBehaviour b in next.behaviours) b.OnStateEnter(this, new AnimatorStateInfo(), 0);
 		}
-
-		AnimatorStateInfo Info(State s) { return new AnimatorStateInfo { shortNameHash = StringToHash(s.name), length = s.length }; }
 
 		void Exit()
 		{
 			State s = current;
 			current = null;
-			if (s != null) foreach (StateMachineBehaviour b in s.behaviours) b.OnStateExit(this, Info(s), 0);
+			if (s != null) foreach (StateMachineBehaviour b in s.behaviours) b.OnStateExit(this, new AnimatorStateInfo(), 0);
 		}
 
 		static void StepAll()

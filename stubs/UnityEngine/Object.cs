@@ -10,7 +10,6 @@ using System.Reflection;
 namespace UnityEngine
 {
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 
 	public class Object
 	{
@@ -32,8 +31,7 @@ namespace UnityEngine
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original); }
-		public static Object Instantiate(Object original) { return Cloner.Clone(original); }
+		public static GameObject Instantiate(GameObject original) { return Cloner.Clone(original); }
 
 		public static void Destroy(Object obj) { if (!ReferenceEquals(obj, null)) Engine.destroyQueue.Add(obj); }
 		public static void DontDestroyOnLoad(Object target)
@@ -52,7 +50,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, new Type[0]) { }
 		// A RectTransform among the types takes the place of the Transform, as on UI objects.
 		public GameObject(string name, params Type[] types)
@@ -87,8 +84,6 @@ namespace UnityEngine
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
 			AddInternal(c);
-			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				if (GetComponent(r.type) == null) AddComponent(r.type);
 			if (activeInHierarchy && !Engine.building) Engine.Wake(c);
 			return c;
 		}
@@ -100,8 +95,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
-		public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
 		public bool CompareTag(string t) { return tag == t; }
 
 		public void SetActive(bool value)
@@ -119,21 +112,14 @@ namespace UnityEngine
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public class RequireComponent : Attribute { public Type type; public RequireComponent(Type t) { type = t; } }
-
 	public class Component : Object
 	{
 		internal GameObject go;
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>()
 		{
 			for (Transform t = transform; t != null; t = t.parentT) { T c = t.go.GetComponent<T>(); if (c != null) return c; }
@@ -191,21 +177,14 @@ namespace UnityEngine
 			return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { null }));
 		}
 		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == this && c.routine == routine)) c.done = true; }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == this && c.routine.GetType().Name.Contains("<" + methodName + ">"))) c.done = true;
-		}
 		public void StopAllCoroutines() { foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == this)) c.done = true; }
-
 	}
 
 	/// <summary>Deep copy of a GameObject tree for Instantiate: fields that point inside the tree point at the copy.</summary>
 	static class Cloner
 	{
-		public static Object Clone(Object original)
+		public static GameObject Clone(GameObject source)
 		{
-			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			bool wasBuilding = Engine.building;
 			Engine.building = true;
@@ -215,7 +194,7 @@ namespace UnityEngine
 			Engine.building = wasBuilding;
 			copy.name = source.name + "(Clone)";
 			if (!Engine.building && copy.activeInHierarchy) Engine.ActivationChanged(copy, true);
-			return original is GameObject ? copy : (Object)map[original];
+			return copy;
 		}
 
 		static GameObject CopyTree(GameObject source, Transform parent, Dictionary<object, object> map)
@@ -253,7 +232,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsDefined(typeof(NonSerializedAttribute))) continue;
-					bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField)) || IsStubType(t);
+					bool serialized = f.IsPublic || IsStubType(t);
 					if (!serialized) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}

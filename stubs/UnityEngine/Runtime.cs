@@ -37,15 +37,15 @@ namespace UnityEngine
 
 	public struct Resolution
 	{
-		public int width, height, refreshRate;
+		public int width, height;
 	}
 
 	public static class Screen
 	{
 		public static int width = 1920, height = 1080;
 		public static bool fullScreen = true;
-		/// <summary>The monitor's resolution; the start may set it.</summary>
-		public static Resolution currentResolution = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+		/// <summary>The monitor's resolution.</summary>
+		public static Resolution currentResolution = new Resolution { width = 1920, height = 1080 };
 		public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
 	}
 

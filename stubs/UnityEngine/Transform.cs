@@ -72,29 +72,12 @@ namespace UnityEngine
 		}
 		public Transform FindChild(string path) { return Find(path); }
 
-
 		internal IEnumerable<Transform> SelfAndDescendants()
 		{
 			yield return this;
 			foreach (Transform c in children.ToList()) foreach (Transform d in c.SelfAndDescendants()) yield return d;
 		}
-		public new T GetComponentInChildren<T>()
-		{
-			foreach (Transform t in SelfAndDescendants())
-			{
-				if (!t.gameObject.activeInHierarchy) continue;
-				T c = t.gameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
-		public new T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			return SelfAndDescendants().Where(t => includeInactive || t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.GetComponents<T>()).ToArray();
-		}
 	}
 
-	public class RectTransform : Transform
-	{
-	}
+	public class RectTransform : Transform { }
 }

@@ -25,7 +25,6 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : MonoBehaviour
 	{
 		GameObject selected;
-		public GameObject firstSelectedGameObject;
 
 		/// <summary>The enabled event system of an active object, none while its object is off.</summary>
 		public static EventSystem current
@@ -34,7 +33,6 @@ namespace UnityEngine.EventSystems
 		}
 		public GameObject currentSelectedGameObject { get { return selected; } }
 		public void SetSelectedGameObject(GameObject go) { selected = go; }
-		void OnEnable() { if (selected == null) selected = firstSelectedGameObject; }
 	}
 }
 
