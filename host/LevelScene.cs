@@ -1,5 +1,5 @@
-// The five level scenes, built in code as the engine would load them; one builder, the name and
-// intro sprite differ. A level: a floor and four walls on the solid layer, four spawn positions, the
+// The five level scenes, built in code as the engine would load them; one builder, only the name
+// differs. A level: a floor and four walls on the solid layer, four spawn positions, the
 // camera, the fade, the score and the level controllers with every panel they drive, and the object
 // pooler with a prefab for everything it pools. An object a component holds in a field is named after
 // that field; every other button after the project method it calls (with its class where two panels
@@ -23,7 +23,6 @@ public static class LevelScene
 
 	public static void Build(string name)
 	{
-		int index = Math.Max(0, Array.IndexOf(Program.Levels, name));
 		GameObject level = new GameObject(name);
 		Solid(level, "floor", new Vector3(0, -0.5f, 0), new Vector3(40, 1, 30));
 		Solid(level, "wallNorth", new Vector3(0, 2, 15.5f), new Vector3(42, 4, 1));
@@ -62,7 +61,6 @@ public static class LevelScene
 		intro.background = UI("background", introObject, typeof(Image));
 		intro.text = UI("text", introObject, typeof(Image));
 		intro.levelIntroTexts = Titles.Select(t => new Sprite { name = "Intro " + t }).ToArray();
-		Label(intro.text, "levelIntroTitle", Titles[index]);
 		intro.background.SetActive(false);
 		intro.text.SetActive(false);
 

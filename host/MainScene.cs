@@ -1,6 +1,7 @@
-// The Main scene, built in code as the engine would load it: the kept game controller, the camera,
-// the event system, the fade, the menu controller with its 17 panels, and the demo video. Panels are
-// saved inactive (MainMenuGUI.Start shows the first one). An object a component holds in a field is
+// The Boot scene, the game's first: the game controller, kept across scenes, and a LoadScene that
+// loads Main. The Main scene, built in code as the engine would load it: the camera, the event
+// system, the fade, the menu controller with its 17 panels, and the demo video. Panels are saved
+// inactive (MainMenuGUI.Start shows the first one). An object a component holds in a field is
 // named after that field; every other button after the project method it calls, and where several
 // panels call a method of the same name, after its class and method (`OptionsDisplay.ApplySettings`).
 // A click on a setting's button steps the setting up, as Left/Right do while it is selected.
@@ -11,17 +12,19 @@ using static SceneParts;
 
 public static class MainScene
 {
+	public static void Boot()
+	{
+		GameObject controller = new GameObject("GameController", typeof(DontDestroy), typeof(GameControl), typeof(Init));
+		GameObject fps = UI("fps", controller, typeof(Text), typeof(DisplayFPS));
+		fps.SetActive(false);
+		controller.GetComponent<GameControl>().fps = fps;
+		LoadScene loader = new GameObject("LoadScene", typeof(LoadScene)).GetComponent<LoadScene>();
+		loader.sceneName = "Main";
+		loader.timer = 0.1f;
+	}
+
 	public static void Build()
 	{
-		// The game controller is kept across scenes (DontDestroy): back in Main, the kept one stays the only one.
-		if (GameControl.current == null)
-		{
-			GameObject controller = new GameObject("GameController", typeof(DontDestroy), typeof(GameControl), typeof(Init));
-			GameObject fps = UI("fps", controller, typeof(Text), typeof(DisplayFPS));
-			fps.SetActive(false);
-			controller.GetComponent<GameControl>().fps = fps;
-		}
-
 		MainCamera();
 		new GameObject("EventSystem", typeof(EventSystem));
 		Fade();

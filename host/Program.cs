@@ -1,6 +1,7 @@
 // The start: plays the engine's part for the game's code. It registers the scenes, builds them in
-// code from the project's components, loads Main, runs frames at a fixed 1/60 s and takes one typed
-// command a line (click, select, press, hold, release, wait, show) until input ends or the game quits.
+// code from the project's components, loads Boot (whose LoadScene loads Main), runs frames at a
+// fixed 1/60 s and takes one typed command a line (click, select, press, hold, release, wait, show)
+// until input ends or the game quits.
 using System;
 using System.Globalization;
 using System.IO;
@@ -29,9 +30,11 @@ public static class Program
 		Directory.CreateDirectory(Application.persistentDataPath);
 
 		SetupInput();
+		Engine.RegisterScene("Boot", MainScene.Boot);
 		Engine.RegisterScene("Main", MainScene.Build);
 		foreach (string level in Levels) Engine.RegisterScene(level, () => LevelScene.Build(level));
-		Engine.Load("Main");
+		Engine.Load("Boot");
+		while (Engine.ActiveScene == "Boot") Engine.Frame(FrameTime);
 		Engine.Frame(FrameTime);
 
 		string line;
@@ -115,6 +118,8 @@ public static class Program
 		{
 			Text text = go.GetComponent<Text>();
 			if (text != null && text.enabled) Console.WriteLine("text " + go.name + ": " + text.text.Replace("\n", " | "));
+			Image image = go.GetComponent<Image>();
+			if (image != null && image.enabled && image.sprite != null) Console.WriteLine("image " + go.name + ": " + image.sprite.name);
 			PlayerController player = go.GetComponent<PlayerController>();
 			if (player != null) Console.WriteLine("player " + player.playerNumber + " at " + go.transform.position + " " + player.state);
 			BotController bot = go.GetComponent<BotController>();

@@ -71,9 +71,9 @@ public static class SceneParts
 	/// <summary>The master's silent snapshot and the eleven music and eleven sound effect volume snapshots.</summary>
 	public static void Snapshots(out AudioMixerSnapshot masterSilent, out AudioMixerSnapshot[] music, out AudioMixerSnapshot[] sfx)
 	{
-		masterSilent = new AudioMixerSnapshot("Master", "MasterSilent");
-		music = Enumerable.Range(0, 11).Select(i => new AudioMixerSnapshot("Music", "Music" + i)).ToArray();
-		sfx = Enumerable.Range(0, 11).Select(i => new AudioMixerSnapshot("SFX", "SFX" + i)).ToArray();
+		masterSilent = new AudioMixerSnapshot { name = "MasterSilent" };
+		music = Enumerable.Range(0, 11).Select(i => new AudioMixerSnapshot { name = "Music" + i }).ToArray();
+		sfx = Enumerable.Range(0, 11).Select(i => new AudioMixerSnapshot { name = "SFX" + i }).ToArray();
 	}
 
 	/// <summary>The gameplay options' settings, then apply and cancel, both leaving the panel by exit.</summary>

@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// The level jobs (PLAN.md 11-21) and the match rules they rest on, each driven from the start menu
+/// The level jobs (11-21) and the match rules they rest on, each driven from the start menu
 /// through the versus menus into a level, as a user does.
 /// </summary>
 public class LevelTests
@@ -95,10 +95,10 @@ public class LevelTests
 	{
 		List<string> s = HostSession.Run(Match(players: 1, bots: 1, level: 1, untilSpawn: false) + "wait 2.5; show; wait 1.5; show; wait 2.5; show").Shows;
 		Assert.Contains("scene Level_Abandoned_Pier", s[0]);
-		Assert.Null(Text(s[0], "levelIntroTitle"));
+		Assert.DoesNotContain("image text:", s[0]);
 		Assert.Null(Fighter(s[0], "player 0"));
-		Assert.Equal("ABANDONED PIER", Text(s[1], "levelIntroTitle"));
-		Assert.Null(Text(s[2], "levelIntroTitle"));
+		Assert.Contains("image text: Intro ABANDONED PIER\n", s[1]);
+		Assert.DoesNotContain("image text:", s[2]);
 		string player = Fighter(s[2], "player 0")?.at, bot = Fighter(s[2], "bot 1")?.at;
 		Assert.Contains(player, SpawnPoints);
 		Assert.Contains(bot, SpawnPoints);
@@ -269,7 +269,8 @@ public class LevelTests
 	{
 		List<string> s = HostSession.Run(Match("matchLimitButton") + Duel("3.4") + "press 0 Shoot; wait 6; click RestartLevel; wait 2; show; wait 3; show; "
 			+ "press 0 Pause; click ExitLevel; wait 2.1; show").Shows;
-		AssertTexts(s[0], "levelIntroTitle", "SANDBOX", "characterScoresGUI0", "0", "versusModeWinnerText", null);
+		Assert.Contains("image text: Intro SANDBOX\n", s[0]);
+		AssertTexts(s[0], "characterScoresGUI0", "0", "versusModeWinnerText", null);
 		Assert.DoesNotContain("ragdoll", s[0]);
 		Assert.Contains(Fighter(s[1], "player 0")?.at, SpawnPoints);
 		Assert.Contains(Fighter(s[1], "player 1")?.at, SpawnPoints);
@@ -279,7 +280,7 @@ public class LevelTests
 			+ "click StartLoadingLevel; wait 4; show").Shows;
 		Assert.Equal("ABANDONED PIER", Text(change[0], "levelName"));
 		Assert.Contains("scene Level_Abandoned_Pier", change[1]);
-		Assert.Equal("ABANDONED PIER", Text(change[1], "levelIntroTitle"));
+		Assert.Contains("image text: Intro ABANDONED PIER\n", change[1]);
 	}
 
 	[Fact]

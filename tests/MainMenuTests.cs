@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>The Main scene's jobs (PLAN.md 1-10, 23-26), each driven through host/ as a user does.</summary>
+/// <summary>The Main scene's jobs (1-10, 23-26), each driven through host/ as a user does.</summary>
 public class MainMenuTests
 {
 	const string Options = "click LoadMainMenu; click LoadOptionsMenu; ";
@@ -32,7 +32,7 @@ public class MainMenuTests
 	public void Job01_BootWritesTheSaveFileThenLoadsIt()
 	{
 		HostSession first = Run("show");
-		Shown(first.LastShow, "text BuildInformation: BUILD 22 | VERSION 0.11", "screen 1920 x 1080 fullscreen");
+		Shown(first.LastShow, "scene Main", "text BuildInformation: BUILD 22 | VERSION 0.11", "screen 1920 x 1080 fullscreen");
 		string saved = File.ReadAllText(first.SaveFile);
 		Assert.Contains("\"resolution\":13", saved);
 		File.WriteAllText(first.SaveFile, saved.Replace("\"resolution\":13", "\"resolution\":2").Replace("\"fps\":false", "\"fps\":true"));

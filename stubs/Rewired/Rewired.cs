@@ -1,7 +1,7 @@
 // Replacement for the Rewired input asset (not the asset): four players whose buttons and axes are
 // fed by the start's typed input, map categories that really gate which actions read (the action to
 // category table is set by the start, as Rewired's input manager data would), one joystick a player
-// with vibration, and a user data store that saves the players' map state to a file.
+// (its vibration felt by no one here), and a user data store that saves the players' map state to a file.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -77,10 +77,8 @@ namespace Rewired
 	public class Joystick
 	{
 		public bool supportsVibration = true;
-		/// <summary>The level last set, on either motor.</summary>
-		public float vibration { get; private set; }
-		public void SetVibration(float leftMotorLevel, float rightMotorLevel) { vibration = System.Math.Max(leftMotorLevel, rightMotorLevel); }
-		public void StopVibration() { vibration = 0f; }
+		public void SetVibration(float leftMotorLevel, float rightMotorLevel) { }
+		public void StopVibration() { }
 	}
 
 	/// <summary>Saves each player's enabled map categories to persistentDataPath/Rewired/UserData.json.</summary>

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's built-in components (not the engine, no renderer): Camera,
 // Renderer/Material colour, textures (blank pixels; EncodeToPNG writes a real PNG), sprites, audio
-// (recording what plays), particles, trails, and the Animator with its states and
-// StateMachineBehaviours, which the start sets up as an animator controller asset would.
+// and particles (silent and unseen: they only take the calls), trails, and the Animator with its
+// states and StateMachineBehaviours, which the start sets up as an animator controller asset would.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -91,14 +91,13 @@ namespace UnityEngine
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
 	}
 
-	/// <summary>A blank movie: it plays and stops.</summary>
+	/// <summary>A blank movie: nothing is shown.</summary>
 	public class MovieTexture : Texture
 	{
 		public bool loop;
-		public bool isPlaying { get; private set; }
 		public AudioClip audioClip = new AudioClip();
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class Sprite : Object { }
@@ -134,23 +133,20 @@ namespace UnityEngine
 		public float length = 1f;
 	}
 
-	/// <summary>Records what plays.</summary>
+	/// <summary>No one can hear it here: nothing plays.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public bool loop;
-		[NonSerialized] float startedAt = -1f;
-		public bool isPlaying { get { return startedAt >= 0 && (loop || clip == null || Time.time - startedAt < clip.length) && gameObject.activeInHierarchy; } }
-		public void Play() { startedAt = Time.time; }
-		public void Stop() { startedAt = -1f; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
-	/// <summary>Counts what it emits.</summary>
+	/// <summary>No renderer: nothing is emitted.</summary>
 	public class ParticleSystem : Component
 	{
 		public bool loop = true;
-		public int emitted { get; private set; }
-		public void Emit(int count) { emitted += count; }
+		public void Emit(int count) { }
 	}
 
 	public struct AnimatorStateInfo { }

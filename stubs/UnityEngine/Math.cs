@@ -1,18 +1,9 @@
-// Stand-in for the Unity engine's maths types (not the engine): Vector2/3/4, Quaternion (Euler in
+// Stand-in for the Unity engine's maths types (not the engine): Vector3/4, Quaternion (Euler in
 // the engine's Z, X, Y order), Color, Mathf and Random.
 using System;
 
 namespace UnityEngine
 {
-	public struct Vector2
-	{
-		public float x, y;
-		public Vector2(float x, float y) { this.x = x; this.y = y; }
-		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
-	}
-
 	public struct Vector4
 	{
 		public float x, y, z, w;

@@ -55,14 +55,13 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		public static int qualityLevel { get; private set; }
 		public static int antiAliasing, lodBias, maximumLODLevel, particleRaycastBudget, pixelLightCount, shadowCascades, masterTextureLimit, vSyncCount;
 		public static float shadowDistance;
 		public static bool billboardsFaceCameraPosition, realtimeReflectionProbes, softVegetation;
 		public static AnisotropicFiltering anisotropicFiltering;
 		public static BlendWeights blendWeights;
 		public static ShadowProjection shadowProjection;
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { qualityLevel = index; }
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
 	}
 
 	public enum CursorLockMode { None, Locked, Confined }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's UI, event system, events and audio mixer (not the engine): Text,
 // Image, RawImage, Button with onClick, EventSystem.current and its selection, UnityEvent, and
-// mixer snapshots that record which one is current.
+// mixer snapshots (silent: no one can hear them here).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -74,10 +74,6 @@ namespace UnityEngine.Audio
 {
 	public class AudioMixerSnapshot : Object
 	{
-		/// <summary>The snapshot last transitioned to, with the mixer it belongs to.</summary>
-		public static readonly Dictionary<string, AudioMixerSnapshot> current = new Dictionary<string, AudioMixerSnapshot>();
-		public string mixer = "Master";
-		public AudioMixerSnapshot(string mixer, string name) { this.mixer = mixer; this.name = name; }
-		public void TransitionTo(float timeToReach) { current[mixer] = this; }
+		public void TransitionTo(float timeToReach) { }
 	}
 }
