@@ -45,7 +45,6 @@ public static class LevelScene
 		Fade();
 
 		LevelControl control = new GameObject("LevelControl", typeof(AudioSource), typeof(LevelControl)).GetComponent<LevelControl>();
-		control.GetComponent<AudioSource>().loop = true;
 		control.levelMusic = Program.Levels.Select(l => Clip("Music_" + l, 120f)).ToArray();
 		Snapshots(out control.masterSilentAudioSnapshot, out control.musicAudioSnapshots, out control.sfxAudioSnapshots);
 		control.layerMaskAim = 1 << CharacterLayer;
