@@ -282,7 +282,8 @@ public static class LevelScene
 	{
 		if (LevelControl.current == null) return;
 		Camera cam = Camera.main;
-		if (cam != null) Console.WriteLine("camera at " + cam.transform.position + " size " + cam.orthographicSize.ToString(CultureInfo.InvariantCulture));
+		if (cam != null) Console.WriteLine("camera at " + cam.transform.position + " size " + cam.orthographicSize.ToString(CultureInfo.InvariantCulture)
+			+ " aberration " + cam.GetComponent<UnityStandardAssets.CinematicEffects.LensAberrations>().chromaticAberration.amount.ToString(CultureInfo.InvariantCulture));
 		foreach (GameObject go in Engine.Objects.Where(g => g.activeInHierarchy).ToList())
 		{
 			string name = go.name.Replace("(Clone)", ""), at = " at " + go.transform.position;

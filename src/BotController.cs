@@ -340,15 +340,16 @@ public class BotController : MonoBehaviour {
 	public void ResetRollState () {
 		CancelInvoke ("ResetRollState");
 
-        // The state and collider are only restored if still rolling. A hit or death during the
-        // roll has already replaced the state.
+		// The collider and trails are always restored; the state only if still rolling, since a
+		// hit or death during the roll has already replaced it.
+		UpdateCollider (true);
+		UpdateTrailRenderers (false);
+
         if (state == GameData.CharacterState.roll) {
             state = GameData.CharacterState.wait;
 			animationState = GameData.CharacterAnimation.stand;
 
 			agentComp.velocity = Vector3.zero;
-			UpdateCollider (true);
-			UpdateTrailRenderers (false);
 
 			// The short wait state keeps Update from issuing a new action on the same frame the
 			// roll ends.

@@ -136,7 +136,7 @@ public class BulletController : MonoBehaviour {
 										hitColliders[i].GetComponent<BotController>().CreateRagdoll((hitColliders[i].transform.position + Vector3.up - transform.position).normalized * bulletForce);
 										
 										//Show blood particles
-										LevelControl.current.CreateBloodParticles(hitColliders[i].transform.position + Vector3.up, Quaternion.LookRotation(transform.position - (hitColliders[i].transform.position + Vector3.up)));
+										LevelControl.current.CreateBloodParticles(hitColliders[i].transform.position + Vector3.up, Quaternion.LookRotation(hitColliders[i].transform.position + Vector3.up - transform.position));
 										
 										//If NOT in team mode, team mode, collider's team number is NOT the same as the shooter, or if the actual shooter,
 										if (!GameData.teamMode || GameData.teamMode && shooterTeam != colliderTeam || shooter == hitColliders[i].gameObject) {

@@ -115,8 +115,11 @@ public class CameraController : MonoBehaviour {
 	public void UpdateCameraType( GameData.CameraType newCameraType, Transform newTarget ) {
 		cameraType = newCameraType;
 		target = newTarget;
-		// This is read on every type change, so the hit effect restores whatever amount is set at
-		// that moment.
+		// An active hit effect is ended first, so the amount read here as the baseline is the one
+		// it restores, not one of its random values.
+		if ( hitEffect ) {
+			DeactivateHitEffect();
+		}
 		originalChromaticAberrationValue = GetComponent<LensAberrations>().chromaticAberration.amount;
 		hitEffect = false;
 		screenShake = false;

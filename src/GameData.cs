@@ -125,9 +125,8 @@ public class GameData : MonoBehaviour
                 }
             }
 
-            // This takes the build stored in the file, so the value written back by SaveGameData
-            // below is the saved build, not the one Init set.
-            build = data.build;
+            // The build stays the one Init set, so SaveGameData below records it and the upgrades
+            // above run once.
             overallQuality = data.overallQuality;
             qualityLevel = data.qualityLevel;
             antiAliasing = data.antiAliasing;
@@ -356,8 +355,8 @@ public class GameData : MonoBehaviour
         QualitySettings.billboardsFaceCameraPosition = billboardsFaceCameraPosition;
         QualitySettings.blendWeights = blendWeights;
         QualitySettings.lodBias = lodBias;
-        // Reuses lodBias as the maximum LOD level, so both settings always change together.
-        QualitySettings.maximumLODLevel = lodBias;
+        // No LOD level is skipped on any preset; lodBias alone sets how soon they switch.
+        QualitySettings.maximumLODLevel = 0;
         QualitySettings.particleRaycastBudget = particleRaycastBudget;
         QualitySettings.pixelLightCount = pixelLightCount;
         QualitySettings.realtimeReflectionProbes = realtimeReflectionProbes;

@@ -253,7 +253,8 @@ public class ObjectPooler : MonoBehaviour {
 
     private void DeactivatePooledObjects(List<GameObject> pooledObjectList) {
         for (int i = 0; i < pooledObjectList.Count; i++) {
-            if (pooledObjectList[i].activeInHierarchy) {
+            // activeSelf: an object in use may hang under a transform that is already inactive.
+            if (pooledObjectList[i].activeSelf) {
                 // Reparented first, because in use the object may hang under another transform.
                 pooledObjectList[i].transform.SetParent(pooledObjects);
                 pooledObjectList[i].SetActive(false);

@@ -327,13 +327,15 @@ public class PlayerController : MonoBehaviour {
 		// Clears any pending timed call so a roll reset can't run twice.
 		CancelInvoke("ResetRollState");
 
+		// The capsule and the trails are restored even when a hit has already replaced the roll
+		// state.
+		UpdateCharacterController(true);
+		UpdateTrailRenderers(false);
+
 		if (state == GameData.CharacterState.roll) {
 			state = GameData.CharacterState.wait;
 			animationState = GameData.CharacterAnimation.stand;
 			agentComp.velocity = Vector3.zero;
-
-			UpdateCharacterController(true);
-			UpdateTrailRenderers(false);
 
 			// Moves through wait to stand at once, unless the player is dead.
 			ResetStateToStand();
@@ -697,13 +699,13 @@ public class PlayerController : MonoBehaviour {
 		
 		RaycastHit[] hits = Physics.BoxCastAll(transform.position, new Vector3(2f, 0.5f, 0.05f), transform.forward, transform.rotation, 50f, LevelControl.current.layerMaskAim);
 		for (int i = 0; i < hits.Length; i++) {
-			// Compares centre distance against hit distance, and skips the player's own object.
+			// Compares centre distances, and skips the player's own object.
 			if (Vector3.Distance(transform.position, hits[i].transform.position) < targetDistance && hits[i].transform.gameObject != gameObject) {
 				// Line of sight is tested 1 unit above both positions against the solid layer
 				// mask.
 				if (!Physics.Linecast(transform.position + Vector3.up, hits[i].transform.position + Vector3.up, LevelControl.current.layerMaskSolid)) {
 					target = hits[i].transform.gameObject;
-					targetDistance = hits[i].distance;
+					targetDistance = Vector3.Distance(transform.position, hits[i].transform.position);
 				}
 			}
 		}

@@ -59,16 +59,13 @@ public class ScoreController : MonoBehaviour
     {
         ResetKillsDeaths();
 
-        // Stock scores are not zeroed here because each active fighter or team is set to the match
-        // limit below; zeroing first would leave inactive slots at zero either way.
-        if (GameData.versusModeMatchType == GameData.MatchType.score)
+        // Every slot is zeroed, in stock matches too, so a slot no fighter or team uses holds no
+        // stock; each active fighter or team is set to the match limit below.
+        for (int i = 0; i < characterScores.Length; i++)
         {
-            for (int i = 0; i < characterScores.Length; i++)
-            {
-                characterScores[i] = 0;
-                teamScores[i] = 0;
-            }
-        }            
+            characterScores[i] = 0;
+            teamScores[i] = 0;
+        }
 
         for (int i = 0; i < characterScores.Length; i++)
         {

@@ -190,6 +190,7 @@ public class ScreenshotController : MonoBehaviour {
 		RenderTexture.active = null;
 		Destroy( rt );
 		byte[] bytes = screenShot.EncodeToPNG();
+		Destroy( screenShot );
 		// The number is padded to three digits, so 7 becomes "007". It only increments after the
 		// write succeeds.
 		string filename = savePath + screenshotName + GameData.screenshotNumber.ToString( "000" ) + " - Akuto_ Mad World - Build " + GameData.build.ToString() + ".png";

@@ -207,7 +207,7 @@ public class VersusModeBotSelect : MonoBehaviour
         }
 
         // Find the next bot that is joined
-        for (int i = assignBotNumberToTeam; i < 4; i++)
+        for (int i = assignBotNumberToTeam + 1; i < 4; i++)
         {
             if (botsJoined[i] && i != assignBotNumberToTeam)
             {
@@ -337,10 +337,9 @@ public class VersusModeBotSelect : MonoBehaviour
             }
         }
 
-        assignBotNumberToTeam = 0;
-        // Starts from slot 0 with false, so slot 0 is not redrawn as unselected first. Because
-        // slot 0 itself is skipped, a bot in slot 0 never gets arrows or a team choice and keeps
-        // its team 0.
+        // Starts before slot 0 with false, so no slot is redrawn as unselected first and a bot in
+        // slot 0 is the first offered a team.
+        assignBotNumberToTeam = -1;
         FindNextBotToAssignToTeam(false);
     }
 

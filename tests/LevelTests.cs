@@ -46,7 +46,7 @@ public class LevelTests
 	/// walks south toward player 1 (3.4 s leaves them 8.8 apart, 4.43 s 2.6, 4.6 s 1.6) and player 1
 	/// turns north to face player 2.
 	/// </summary>
-	static string Duel(string walk)
+	internal static string Duel(string walk)
 	{
 		return "hold 0 Strafe -1; hold 0 Move -1; hold 1 Strafe -1; hold 1 Move 1; wait 7; release 0 Strafe; release 0 Move; release 1 Strafe; release 1 Move; "
 			+ "hold 0 Strafe 1; hold 1 Strafe 1; wait 1; release 0 Strafe; release 1 Strafe; hold 1 Move -1; wait " + walk + "; release 1 Move; press 0 Move; wait 0.1; ";
@@ -74,10 +74,10 @@ public class LevelTests
 		return (m.Groups[1].Value, Number(m.Groups[2].Value), Number(m.Groups[3].Value), m.Groups[4].Value);
 	}
 
-	/// <summary>The camera's position and orthographic size.</summary>
-	static float[] Camera(string show)
+	/// <summary>The camera's position, orthographic size and chromatic aberration.</summary>
+	internal static float[] Camera(string show)
 	{
-		Match m = Regex.Match(show, @"^camera at \((\S+), (\S+), (\S+)\) size (\S+)$", RegexOptions.Multiline);
+		Match m = Regex.Match(show, @"^camera at \((\S+), (\S+), (\S+)\) size (\S+) aberration (\S+)$", RegexOptions.Multiline);
 		return m.Groups.Cast<Group>().Skip(1).Select(g => Number(g.Value)).ToArray();
 	}
 
@@ -291,7 +291,7 @@ public class LevelTests
 		Assert.Equal(-2f, follow[0]);
 		Assert.True(follow[2] < -46.5f && follow[1] == 31f && follow[3] == 10f, "eases from (0, 31, -45) toward the fighters in the south-west, by 2 at most");
 		Assert.Contains(s.Skip(1).Take(3), x => Camera(x)[1] != 31f);
-		Assert.Equal(new[] { -13.6f, 31f, -59.6f, 3.5f }, Camera(s[4]));
+		Assert.Equal(new[] { -13.6f, 31f, -59.6f, 3.5f, 0f }, Camera(s[4]));
 	}
 
 	// --- the rules the jobs rest on ---

@@ -35,9 +35,10 @@ public class MainMenuTests
 		Shown(first.LastShow, "scene Main", "text BuildInformation: BUILD 22 | VERSION 0.11", "screen 1920 x 1080 fullscreen");
 		string saved = File.ReadAllText(first.SaveFile);
 		Assert.Contains("\"resolution\":13", saved);
-		File.WriteAllText(first.SaveFile, saved.Replace("\"resolution\":13", "\"resolution\":2").Replace("\"fps\":false", "\"fps\":true"));
+		File.WriteAllText(first.SaveFile, saved.Replace("\"resolution\":13", "\"resolution\":2").Replace("\"fps\":false", "\"fps\":true").Replace("\"build\":22", "\"build\":21"));
 		HostSession second = Run("wait 1; show", first.DataPath);
-		Shown(second.LastShow, "screen 1280 x 720 fullscreen", "text fps: ");
+		Shown(second.LastShow, "screen 1280 x 720 fullscreen", "text fps: ", "BUILD 22");
+		Assert.Contains("\"build\":22", File.ReadAllText(first.SaveFile)); // a save of an older build takes the new one
 		File.WriteAllText(first.SaveFile, "not a save");
 		HostSession third = Run("show", first.DataPath);
 		Assert.Contains("screen 1920 x 1080 fullscreen", third.LastShow);
@@ -127,6 +128,12 @@ public class MainMenuTests
 		List<string> shows = Run(PlayerSelect + "press 0 Join; press 0 Accept; press 0 Accept; press 0 Accept; show; press 0 Right; press 0 Accept; show").Shows;
 		Shown(shows[0], "text Title: BOT SELECT", "text numberOfBotsJoined: 0");
 		Shown(shows[1], "text Title: LEVEL SELECT");
+
+		// In team mode a bot in the first slot (only player 2 joined) is offered a team too.
+		List<string> team = Run(VersusSettings + "click teamModeButton; click ApplyMatchSettings; press 1 Join; press 1 Accept; press 1 Right; press 1 Accept; press 0 Accept; "
+			+ "press 0 Right; press 0 Accept; show; press 0 Right; press 0 Right; press 0 Accept; click StartLoadingLevel; wait 6.5; show").Shows;
+		Shown(team[0], "text whatBotToAssignToTeam: ASSIGN BOT 1 TO TEAM");
+		Assert.Matches("bot 0 holds .* team 2", team[1]);
 	}
 
 	[Fact]
