@@ -275,12 +275,12 @@ public class BulletController : MonoBehaviour {
 							LevelControl.current.HitEffect();
 
 							// Aim from the bullet toward the thrown weapon.
-							Quaternion tempQuaternion = Quaternion.LookRotation(other.transform.position - transform.position);
+							Quaternion deflectRotation = Quaternion.LookRotation(other.transform.position - transform.position);
 							// Keep only the yaw so the returned bullet flies level instead of
 							// tilting up or down.
-							tempQuaternion.eulerAngles = new Vector3(0.0f, tempQuaternion.eulerAngles.y, 0.0f);
+							deflectRotation.eulerAngles = new Vector3(0.0f, deflectRotation.eulerAngles.y, 0.0f);
 
-							DeflectBullet(meleeWeaponController.weaponHolder, new Vector3(meleeWeaponController.weaponHolder.transform.position.x, transform.position.y,meleeWeaponController.weaponHolder.transform.position.z) + meleeWeaponController.weaponHolder.transform.forward, tempQuaternion, 1.1f);
+							DeflectBullet(meleeWeaponController.weaponHolder, new Vector3(meleeWeaponController.weaponHolder.transform.position.x, transform.position.y,meleeWeaponController.weaponHolder.transform.position.z) + meleeWeaponController.weaponHolder.transform.forward, deflectRotation, 1.1f);
 
 							// The throw is ended only after the bullet has been redirected, so the
 							// holder reference used above is still read first.
