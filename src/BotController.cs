@@ -910,21 +910,21 @@ public class BotController : MonoBehaviour {
 	void CheckForProjectiles () {
 		// A zero-size box makes this a ray 2.5 units ahead at chest height. Only weapon-layer
 		// objects count.
-		RaycastHit[] projectileDirectionRay = Physics.BoxCastAll (transform.position + Vector3.up, Vector3.zero, transform.forward, transform.rotation, 2.5f, LevelControl.current.layerMaskWeapon);
-		if (projectileDirectionRay.Length > 0) {
+		RaycastHit[] projectileHits = Physics.BoxCastAll (transform.position + Vector3.up, Vector3.zero, transform.forward, transform.rotation, 2.5f, LevelControl.current.layerMaskWeapon);
+		if (projectileHits.Length > 0) {
             if (state != GameData.CharacterState.stand && state != GameData.CharacterState.chase && state != GameData.CharacterState.fight) {
 				return;
 			}
 
-			for (int i = 0; i < projectileDirectionRay.Length; i++) {
-				if (projectileDirectionRay [i].transform.CompareTag ("MeleeWeapon")) {
+			for (int i = 0; i < projectileHits.Length; i++) {
+				if (projectileHits [i].transform.CompareTag ("MeleeWeapon")) {
 					// Ignores the bot's own thrown weapon and its own bullets.
-					if (projectileDirectionRay [i].transform.GetComponent<MeleeWeaponController> ().isThrown && projectileDirectionRay [i].transform.GetComponent<MeleeWeaponController> ().weaponHolder != gameObject) {
+					if (projectileHits [i].transform.GetComponent<MeleeWeaponController> ().isThrown && projectileHits [i].transform.GetComponent<MeleeWeaponController> ().weaponHolder != gameObject) {
 						ChooseRandomAction ();
 						return;
 					}
-				} else if (projectileDirectionRay [i].transform.CompareTag ("Bullet")) {
-					if (projectileDirectionRay [i].transform.GetComponent<BulletController>().shooter != gameObject) {
+				} else if (projectileHits [i].transform.CompareTag ("Bullet")) {
+					if (projectileHits [i].transform.GetComponent<BulletController>().shooter != gameObject) {
 						ChooseRandomAction ();
 						return;
 					}
